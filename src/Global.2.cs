@@ -2,7 +2,6 @@
 using System;
 using Microsoft.SmallVisualBasic.Library;
 using Microsoft.SmallVisualBasic.WinForms;
-using CWSVB;
 using System.Security.AccessControl;
 using Microsoft.Win32.SafeHandles;
 using System.Collections;
@@ -165,6 +164,18 @@ public sealed partial class Global {
 		set
 		{
 			_p_converttoensahla = value;
+		}
+	}
+
+	public static Primitive Ops
+	{
+		get
+		{
+			return _p_ops;
+		}
+		set
+		{
+			_p_ops = value;
 		}
 	}
 

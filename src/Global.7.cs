@@ -205,7 +205,7 @@ public sealed partial class Global
       Primitive caretColumn = 0;
       if (caretIndex >= lineStart && caretIndex <= lineStart + length)
       {
-        caretColumn = caretIndex - lineStart + 1;
+        caretColumn = caretIndex - lineStart;
         caretLine = lineNo;
       }
       Tokenize(Text.Trim(line), lineNo, _p__commentsymbol, "False");

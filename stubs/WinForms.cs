@@ -1,0 +1,185 @@
+// Stand-in for the runtime library's Windows Forms members, written from their callers in src/
+// (see README.md). Controls are real Windows Forms controls, held by the names the code uses.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Microsoft.SmallVisualBasic.Library;
+using WF = System.Windows.Forms;
+
+namespace Microsoft.SmallVisualBasic.WinForms
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class ReturnValueTypeAttribute : Attribute
+    {
+        public ReturnValueTypeAttribute(VariableType type) => Type = type;
+        public VariableType Type { get; }
+    }
+
+    /// <summary>The program's controls, by name.</summary>
+    public static class WinFormsHelper
+    {
+        static readonly Dictionary<string, WF.Control> controls = new Dictionary<string, WF.Control>(StringComparer.OrdinalIgnoreCase);
+
+        internal static T Get<T>(Primitive name) where T : WF.Control => (T)controls[name.ToString()];
+
+        /// <summary>Adds the control to the form, docked to one side ("Fill", "Right", "Bottom", …) and sized across it.</summary>
+        internal static Primitive Add(Primitive form, Primitive name, WF.Control control, Primitive dock, Primitive size)
+        {
+            control.Name = name.ToString();
+            control.Dock = (WF.DockStyle)Enum.Parse(typeof(WF.DockStyle), dock.ToString(), true);
+            control.Width = control.Height = (int)Primitive.ToNumber(size);
+            if (form.ToString() != "") Get<WF.Form>(form).Controls.Add(control);
+            controls[name.ToString()] = control;
+            return name;
+        }
+
+        internal static System.Drawing.Color ToColor(Primitive color)
+        {
+            var hex = color.ToString().TrimStart('#');
+            return System.Drawing.Color.FromArgb(int.Parse(hex, NumberStyles.HexNumber) | (hex.Length == 6 ? unchecked((int)0xFF000000) : 0));
+        }
+    }
+
+    public static class ArrayEx
+    {
+        public static void Append(Primitive array, Primitive value) => Library.Array.AddNextItem(array, value);
+        public static Primitive ContainsIndex(Primitive array, Primitive index) => array.ArrayItems?.Values.ContainsKey(index.ToString()) ?? false;
+        public static Primitive ContainsValue(Primitive array, Primitive value) => array.ArrayValues.Any(item => item.Equals(value));
+        public static Primitive GetCount(Primitive array) => array.GetCount();
+        public static Primitive GetIndices(Primitive array) => Library.Array.GetAllIndices(array);
+        public static Primitive Join(Primitive array, Primitive separator) => Library.Array.Join(array, separator);
+    }
+
+    public static class TextEx
+    {
+        public static Primitive Contains(Primitive text, Primitive part) => text.ToString().Contains(part.ToString());
+        public static Primitive EndsWith(Primitive text, Primitive part) => Text.EndsWith(text, part);
+        public static Primitive GetIsDigit(Primitive c) => Chars.IsDigit(c);
+        public static Primitive GetIsLetter(Primitive c) => Chars.IsLetter(c);
+        public static Primitive GetIsNumeric(Primitive text) => Text.IsNumeric(text);
+        public static Primitive GetLength(Primitive text) => Text.GetLength(text);
+        public static Primitive IndexOf(Primitive text, Primitive part, Primitive start, Primitive backward) => Text.IndexOf(text, part, start, backward);
+        public static Primitive Replace(Primitive text, Primitive oldPart, Primitive newPart) => Text.Replace(text, oldPart, newPart);
+        public static Primitive Split(Primitive text, Primitive separator, Primitive trim, Primitive removeEmpty) => Text.Split(text, separator, trim, removeEmpty);
+        public static Primitive StartsWith(Primitive text, Primitive part) => Text.StartsWith(text, part);
+        public static Primitive SubText(Primitive text, Primitive start, Primitive length) => Text.GetSubText(text, start, length);
+        public static Primitive SubTextToEnd(Primitive text, Primitive start) => Text.GetSubTextToEnd(text, start);
+        public static Primitive ToLower(Primitive text) => Text.ToLower(text);
+        public static Primitive Trim(Primitive text) => Text.Trim(text);
+    }
+
+    public static class Forms
+    {
+        public static void ShowMessage(Primitive message, Primitive title) => WF.MessageBox.Show(message.ToString(), title.ToString());
+
+        public static Primitive AddForm(Primitive name, Primitive title, Primitive width, Primitive height)
+        {
+            var form = new WF.Form { Text = title.ToString(), KeyPreview = true };
+            WinFormsHelper.Add("", name, form, "None", 0);
+            form.ClientSize = new System.Drawing.Size((int)Primitive.ToNumber(width), (int)Primitive.ToNumber(height));
+            return name;
+        }
+
+        /// <summary>Shows the form and runs the program until it is closed.</summary>
+        public static void Run(Primitive form) => WF.Application.Run(WinFormsHelper.Get<WF.Form>(form));
+    }
+
+    public static class Form
+    {
+        /// <summary>A multi-line editor box without word wrap; its lines always end in CR LF.</summary>
+        public static Primitive AddTextBox(Primitive form, Primitive name, Primitive dock, Primitive size)
+        {
+            var box = new WF.TextBox { Multiline = true, WordWrap = false, AcceptsTab = true, ScrollBars = WF.ScrollBars.Both, HideSelection = false };
+            box.TextChanged += (sender, e) =>
+            {
+                var caret = box.SelectionStart;
+                var crlf = box.Text.Replace("\r\n", "\n").Replace("\n", "\r\n");
+                if (crlf == box.Text) return;
+                var before = box.Text.Substring(0, caret);
+                box.Text = crlf;
+                box.SelectionStart = before.Replace("\r\n", "\n").Replace("\n", "\r\n").Length;
+            };
+            return WinFormsHelper.Add(form, name, box, dock, size);
+        }
+
+        /// <summary>A label that shows coloured runs of text.</summary>
+        public static Primitive AddLabel(Primitive form, Primitive name, Primitive dock, Primitive size) =>
+            WinFormsHelper.Add(form, name, new WF.RichTextBox { ReadOnly = true, WordWrap = false, TabStop = false, BorderStyle = WF.BorderStyle.None }, dock, size);
+
+        /// <summary>A command in the form's menu bar, with its shortcut key ("F5", "Ctrl+S", …).</summary>
+        public static void AddMenuItem(Primitive form, Primitive caption, Primitive shortcut, Action handler)
+        {
+            var window = WinFormsHelper.Get<WF.Form>(form);
+            if (window.MainMenuStrip == null)
+                window.Controls.Add(window.MainMenuStrip = new WF.MenuStrip { Dock = WF.DockStyle.Top });
+            var item = new WF.ToolStripMenuItem(caption.ToString(), null, (sender, e) => handler());
+            if (shortcut.ToString() != "")
+                item.ShortcutKeys = (WF.Keys)new WF.KeysConverter().ConvertFromInvariantString(shortcut.ToString());
+            window.MainMenuStrip.Items.Add(item);
+        }
+    }
+
+    public static class TextBox
+    {
+        static WF.TextBox Box(Primitive name) => WinFormsHelper.Get<WF.TextBox>(name);
+
+        public static Primitive GetText(Primitive name) => Box(name).Text;
+        public static void SetText(Primitive name, Primitive text) => Box(name).Text = text.ToString();
+        public static Primitive GetCaretIndex(Primitive name) => Box(name).SelectionStart + 1;
+
+        public static void SetCaretIndex(Primitive name, Primitive index)
+        {
+            Select(name, index, 0);
+            Box(name).ScrollToCaret();
+        }
+
+        public static void Select(Primitive name, Primitive start, Primitive length) =>
+            Box(name).Select(System.Math.Max(0, (int)Primitive.ToNumber(start) - 1), System.Math.Max(0, (int)Primitive.ToNumber(length)));
+
+        public static void SetSelectedText(Primitive name, Primitive text) => Box(name).SelectedText = text.ToString();
+        public static void SetSelectionStart(Primitive name, Primitive index) => Box(name).SelectionStart = System.Math.Max(0, (int)Primitive.ToNumber(index) - 1);
+        public static void SetSelectionLength(Primitive name, Primitive length) => Box(name).SelectionLength = System.Math.Max(0, (int)Primitive.ToNumber(length));
+    }
+
+    public static class Label
+    {
+        static WF.RichTextBox Runs(Primitive name) => WinFormsHelper.Get<WF.RichTextBox>(name);
+
+        public static Primitive GetText(Primitive name) => Runs(name).Text;
+        public static void SetText(Primitive name, Primitive text) => Runs(name).Text = text.ToString();
+        public static void Append(Primitive name, Primitive text) => Runs(name).AppendText(text.ToString());
+
+        /// <summary>Appends a run in a colour given as "#RRGGBB" or "#AARRGGBB".</summary>
+        public static void AppendWithForeColor(Primitive name, Primitive text, Primitive color)
+        {
+            var runs = Runs(name);
+            var start = runs.TextLength;
+            runs.AppendText(text.ToString());
+            runs.Select(start, runs.TextLength - start);
+            runs.SelectionColor = WinFormsHelper.ToColor(color);
+            runs.Select(runs.TextLength, 0);
+        }
+    }
+
+    public static class Control
+    {
+        /// <summary>The key of the key event being handled: its name ("Enter", "F5", "Ctrl+Space", …).</summary>
+        public static Primitive LastKey { get; private set; } = "";
+
+        public static void Focus(Primitive name) => WinFormsHelper.Get<WF.Control>(name).Focus();
+        public static void SetVisible(Primitive name, Primitive visible) => WinFormsHelper.Get<WF.Control>(name).Visible = Primitive.ConvertToBoolean(visible);
+
+        public static void SetFont(Primitive name, Primitive fontName, Primitive size) =>
+            WinFormsHelper.Get<WF.Control>(name).Font = new System.Drawing.Font(fontName.ToString(), (float)Primitive.ToNumber(size));
+
+        public static void OnKeyUp(Primitive name, Action handler) =>
+            WinFormsHelper.Get<WF.Control>(name).KeyUp += (sender, e) =>
+            {
+                LastKey = (e.Control ? "Ctrl+" : "") + (e.KeyCode == WF.Keys.Enter ? "Enter" : e.KeyCode.ToString());
+                handler();
+            };
+
+        public static void OnMouseUp(Primitive name, Action handler) => WinFormsHelper.Get<WF.Control>(name).MouseUp += (sender, e) => handler();
+    }
+}
