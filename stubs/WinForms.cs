@@ -7,6 +7,8 @@ using System.Linq;
 using Microsoft.SmallVisualBasic.Library;
 using WF = System.Windows.Forms;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Sahla.Tests")]
+
 namespace Microsoft.SmallVisualBasic.WinForms
 {
     [AttributeUsage(AttributeTargets.Method)]
@@ -103,9 +105,8 @@ namespace Microsoft.SmallVisualBasic.WinForms
             return WinFormsHelper.Add(form, name, box, dock, size);
         }
 
-        /// <summary>A label that shows coloured runs of text.</summary>
         public static Primitive AddLabel(Primitive form, Primitive name, Primitive dock, Primitive size) =>
-            WinFormsHelper.Add(form, name, new WF.RichTextBox { ReadOnly = true, WordWrap = false, TabStop = false, BorderStyle = WF.BorderStyle.None }, dock, size);
+            WinFormsHelper.Add(form, name, new RunsLabel(), dock, size);
 
         /// <summary>A command in the form's menu bar, with its shortcut key ("F5", "Ctrl+S", …).</summary>
         public static void AddMenuItem(Primitive form, Primitive caption, Primitive shortcut, Action handler)
@@ -142,24 +143,53 @@ namespace Microsoft.SmallVisualBasic.WinForms
         public static void SetSelectionLength(Primitive name, Primitive length) => Box(name).SelectionLength = System.Math.Max(0, (int)Primitive.ToNumber(length));
     }
 
+    /// <summary>A label that paints runs of text, each in its own colour.</summary>
+    sealed class RunsLabel : WF.Control
+    {
+        internal readonly List<KeyValuePair<string, System.Drawing.Color>> Runs = new List<KeyValuePair<string, System.Drawing.Color>>();
+        static readonly System.Drawing.StringFormat format = new System.Drawing.StringFormat(System.Drawing.StringFormat.GenericTypographic) { FormatFlags = System.Drawing.StringFormatFlags.MeasureTrailingSpaces };
+
+        public RunsLabel() => DoubleBuffered = true;
+
+        public override string Text
+        {
+            get => string.Concat(Runs.Select(run => run.Key));
+            set { Runs.Clear(); Append(value, ForeColor); }
+        }
+
+        internal void Append(string text, System.Drawing.Color color)
+        {
+            Runs.Add(new KeyValuePair<string, System.Drawing.Color>(text ?? "", color));
+            Invalidate();
+        }
+
+        protected override void OnPaint(WF.PaintEventArgs e)
+        {
+            float x = 0, y = 0;
+            foreach (var run in Runs)
+            {
+                var lines = run.Key.Replace("\r\n", "\n").Split('\n');
+                for (var i = 0; i < lines.Length; i++)
+                {
+                    if (i > 0) { x = 0; y += Font.Height; }
+                    using (var brush = new System.Drawing.SolidBrush(run.Value))
+                        e.Graphics.DrawString(lines[i], Font, brush, x, y, format);
+                    x += e.Graphics.MeasureString(lines[i], Font, System.Drawing.PointF.Empty, format).Width;
+                }
+            }
+        }
+    }
+
     public static class Label
     {
-        static WF.RichTextBox Runs(Primitive name) => WinFormsHelper.Get<WF.RichTextBox>(name);
+        static RunsLabel Runs(Primitive name) => WinFormsHelper.Get<RunsLabel>(name);
 
         public static Primitive GetText(Primitive name) => Runs(name).Text;
         public static void SetText(Primitive name, Primitive text) => Runs(name).Text = text.ToString();
-        public static void Append(Primitive name, Primitive text) => Runs(name).AppendText(text.ToString());
+        public static void Append(Primitive name, Primitive text) => Runs(name).Append(text.ToString(), Runs(name).ForeColor);
 
         /// <summary>Appends a run in a colour given as "#RRGGBB" or "#AARRGGBB".</summary>
-        public static void AppendWithForeColor(Primitive name, Primitive text, Primitive color)
-        {
-            var runs = Runs(name);
-            var start = runs.TextLength;
-            runs.AppendText(text.ToString());
-            runs.Select(start, runs.TextLength - start);
-            runs.SelectionColor = WinFormsHelper.ToColor(color);
-            runs.Select(runs.TextLength, 0);
-        }
+        public static void AppendWithForeColor(Primitive name, Primitive text, Primitive color) => Runs(name).Append(text.ToString(), WinFormsHelper.ToColor(color));
     }
 
     public static class Control
