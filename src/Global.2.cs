@@ -179,6 +179,78 @@ public sealed partial class Global {
 		}
 	}
 
+	public static Primitive CommandsCompletionList
+	{
+		get
+		{
+			return _p_commandscompletionlist;
+		}
+		set
+		{
+			_p_commandscompletionlist = value;
+		}
+	}
+
+	public static Primitive OperatorsCompletionList
+	{
+		get
+		{
+			return _p_operatorscompletionlist;
+		}
+		set
+		{
+			_p_operatorscompletionlist = value;
+		}
+	}
+
+	public static Primitive SaveChanges
+	{
+		get
+		{
+			return _p__savechanges;
+		}
+		set
+		{
+			_p__savechanges = value;
+		}
+	}
+
+	public static Primitive ConfirmClosing
+	{
+		get
+		{
+			return _p__confirmcllosing;
+		}
+		set
+		{
+			_p__confirmcllosing = value;
+		}
+	}
+
+	public static Primitive DiscardChanges
+	{
+		get
+		{
+			return _p__discardchanges;
+		}
+		set
+		{
+			_p__discardchanges = value;
+		}
+	}
+
+	public static Primitive CancelClosing
+	{
+		get
+		{
+			return _p__cancelclosing;
+		}
+		set
+		{
+			_p__cancelclosing = value;
+		}
+	}
+
 	public static void StartColoringTimer()
 	{_p__initializing = "False";
 		Timer.Interval = 20;

@@ -21,7 +21,7 @@ public partial class Global
     // IndexOf gives 0 when no line feed follows, so the line runs to the end of the text.
     if (_nextlinefeedat_ == 0)
     {
-      _nextlinefeedat_ = TextEx.GetLength(_text_);
+      _nextlinefeedat_ = TextEx.GetLength(_text_) + 1;
     }
     // Current line
     Primitive _lasttext_ = TextEx.SubText(_text_, _caretindex_, _nextlinefeedat_ - _caretindex_);

@@ -30,7 +30,7 @@ namespace Microsoft.SmallVisualBasic.WinForms
         {
             control.Name = name.ToString();
             control.Dock = (WF.DockStyle)Enum.Parse(typeof(WF.DockStyle), dock.ToString(), true);
-            control.Width = control.Height = (int)Primitive.ToNumber(size);
+            if (dock.ToString() != "None") control.Width = control.Height = (int)Primitive.ToNumber(size);
             if (form.ToString() != "") Get<WF.Form>(form).Controls.Add(control);
             controls[name.ToString()] = control;
             return name;
@@ -85,6 +85,36 @@ namespace Microsoft.SmallVisualBasic.WinForms
 
         /// <summary>Shows the form and runs the program until it is closed.</summary>
         public static void Run(Primitive form) => WF.Application.Run(WinFormsHelper.Get<WF.Form>(form));
+
+        /// <summary>Asks a question with Yes, No and Cancel, and gives the answer's name.</summary>
+        public static Primitive AskYesNoCancel(Primitive message, Primitive title) =>
+            WF.MessageBox.Show(message.ToString(), title.ToString(), WF.MessageBoxButtons.YesNoCancel, WF.MessageBoxIcon.Question).ToString();
+
+        /// <summary>The file chosen to open, or "" when none is; filter as "Name|*.ext|…".</summary>
+        public static Primitive ShowOpenFileDialog(Primitive filter) => ShowFileDialog(new WF.OpenFileDialog(), filter);
+
+        /// <summary>The file chosen to save to, or "" when none is.</summary>
+        public static Primitive ShowSaveFileDialog(Primitive filter) => ShowFileDialog(new WF.SaveFileDialog(), filter);
+
+        static Primitive ShowFileDialog(WF.FileDialog dialog, Primitive filter)
+        {
+            using (dialog)
+            {
+                dialog.Filter = filter.ToString();
+                return dialog.ShowDialog() == WF.DialogResult.OK ? dialog.FileName : "";
+            }
+        }
+
+        /// <summary>The font chosen, as [name, size], or "" when none is.</summary>
+        public static Primitive ShowFontDialog(Primitive fontName, Primitive size)
+        {
+            using (var dialog = new WF.FontDialog { Font = new System.Drawing.Font(fontName.ToString(), (float)Primitive.ToNumber(size)) })
+                return dialog.ShowDialog() == WF.DialogResult.OK ? Library.Array.Of(new Primitive[] { dialog.Font.Name, (decimal)dialog.Font.SizeInPoints }) : "";
+        }
+
+        /// <summary>Calls the handler when the form is about to close; Control.CancelEvent keeps it open.</summary>
+        public static void OnClosing(Primitive form, Action handler) =>
+            WinFormsHelper.Get<WF.Form>(form).FormClosing += (sender, e) => Control.Raise(handler, "", () => e.Cancel = true);
     }
 
     public static class Form
@@ -107,6 +137,15 @@ namespace Microsoft.SmallVisualBasic.WinForms
 
         public static Primitive AddLabel(Primitive form, Primitive name, Primitive dock, Primitive size) =>
             WinFormsHelper.Add(form, name, new RunsLabel(), dock, size);
+
+        /// <summary>A list, hidden until items are set, that stays above the other controls.</summary>
+        public static Primitive AddListBox(Primitive form, Primitive name, Primitive width, Primitive height)
+        {
+            var list = new WF.ListBox { Visible = false, Width = (int)Primitive.ToNumber(width), Height = (int)Primitive.ToNumber(height), TabStop = false };
+            WinFormsHelper.Get<WF.Form>(form).Controls.Add(list);
+            list.BringToFront();
+            return WinFormsHelper.Add("", name, list, "None", list.Width);
+        }
 
         /// <summary>A command in the form's menu bar, with its shortcut key ("F5", "Ctrl+S", …).</summary>
         public static void AddMenuItem(Primitive form, Primitive caption, Primitive shortcut, Action handler)
@@ -139,8 +178,33 @@ namespace Microsoft.SmallVisualBasic.WinForms
             Box(name).Select(System.Math.Max(0, (int)Primitive.ToNumber(start) - 1), System.Math.Max(0, (int)Primitive.ToNumber(length)));
 
         public static void SetSelectedText(Primitive name, Primitive text) => Box(name).SelectedText = text.ToString();
+
+        /// <summary>The point in the form just under the caret, as [left, top].</summary>
+        public static Primitive GetCaretPosition(Primitive name)
+        {
+            var box = Box(name);
+            var point = box.FindForm().PointToClient(box.PointToScreen(box.GetPositionFromCharIndex(box.SelectionStart)));
+            return Library.Array.Of(new Primitive[] { point.X, point.Y + box.Font.Height });
+        }
         public static void SetSelectionStart(Primitive name, Primitive index) => Box(name).SelectionStart = System.Math.Max(0, (int)Primitive.ToNumber(index) - 1);
         public static void SetSelectionLength(Primitive name, Primitive length) => Box(name).SelectionLength = System.Math.Max(0, (int)Primitive.ToNumber(length));
+    }
+
+    public static class ListBox
+    {
+        static WF.ListBox List(Primitive name) => WinFormsHelper.Get<WF.ListBox>(name);
+
+        /// <summary>Shows the array's values, the first one selected.</summary>
+        public static void SetItems(Primitive name, Primitive items)
+        {
+            List(name).DataSource = items.ArrayValues.Select(item => item.ToString()).ToList();
+            List(name).SelectedIndex = 0;
+        }
+
+        public static Primitive GetSelectedItem(Primitive name) => List(name).SelectedItem?.ToString() ?? "";
+        public static Primitive GetSelectedIndex(Primitive name) => List(name).SelectedIndex + 1;
+        public static Primitive GetItemCount(Primitive name) => List(name).Items.Count;
+        public static void SetSelectedIndex(Primitive name, Primitive index) => List(name).SelectedIndex = (int)Primitive.ToNumber(index) - 1;
     }
 
     /// <summary>A label that paints runs of text, each in its own colour.</summary>
@@ -194,8 +258,29 @@ namespace Microsoft.SmallVisualBasic.WinForms
 
     public static class Control
     {
-        /// <summary>The key of the key event being handled: its name ("Enter", "F5", "Ctrl+Space", …).</summary>
+        static Action cancel;
+
+        /// <summary>
+        /// The key of the key event being handled: the character typed for a key press, else the
+        /// key's name ("Enter", "F5", "Ctrl+Space", …).
+        /// </summary>
         public static Primitive LastKey { get; private set; } = "";
+
+        /// <summary>Cancels the event being handled: the key is not typed, the form is not closed.</summary>
+        public static void CancelEvent() => cancel?.Invoke();
+
+        internal static void Raise(Action handler, Primitive key, Action cancelEvent)
+        {
+            LastKey = key;
+            cancel = cancelEvent;
+            try { handler(); }
+            finally { cancel = null; }
+        }
+
+        static Primitive KeyName(WF.KeyEventArgs e) => (e.Control ? "Ctrl+" : "") + (e.KeyCode == WF.Keys.Enter ? "Enter" : e.KeyCode.ToString());
+
+        public static void SetPosition(Primitive name, Primitive left, Primitive top) =>
+            WinFormsHelper.Get<WF.Control>(name).Location = new System.Drawing.Point((int)Primitive.ToNumber(left), (int)Primitive.ToNumber(top));
 
         public static void Focus(Primitive name) => WinFormsHelper.Get<WF.Control>(name).Focus();
         public static void SetVisible(Primitive name, Primitive visible) => WinFormsHelper.Get<WF.Control>(name).Visible = Primitive.ConvertToBoolean(visible);
@@ -203,13 +288,17 @@ namespace Microsoft.SmallVisualBasic.WinForms
         public static void SetFont(Primitive name, Primitive fontName, Primitive size) =>
             WinFormsHelper.Get<WF.Control>(name).Font = new System.Drawing.Font(fontName.ToString(), (float)Primitive.ToNumber(size));
 
+        public static void OnKeyDown(Primitive name, Action handler) =>
+            WinFormsHelper.Get<WF.Control>(name).KeyDown += (sender, e) => Raise(handler, KeyName(e), () => e.SuppressKeyPress = e.Handled = true);
+
+        public static void OnKeyPress(Primitive name, Action handler) =>
+            WinFormsHelper.Get<WF.Control>(name).KeyPress += (sender, e) => Raise(handler, e.KeyChar.ToString(), () => e.Handled = true);
+
         public static void OnKeyUp(Primitive name, Action handler) =>
-            WinFormsHelper.Get<WF.Control>(name).KeyUp += (sender, e) =>
-            {
-                LastKey = (e.Control ? "Ctrl+" : "") + (e.KeyCode == WF.Keys.Enter ? "Enter" : e.KeyCode.ToString());
-                handler();
-            };
+            WinFormsHelper.Get<WF.Control>(name).KeyUp += (sender, e) => Raise(handler, KeyName(e), null);
 
         public static void OnMouseUp(Primitive name, Action handler) => WinFormsHelper.Get<WF.Control>(name).MouseUp += (sender, e) => handler();
+        public static void OnDoubleClick(Primitive name, Action handler) => WinFormsHelper.Get<WF.Control>(name).DoubleClick += (sender, e) => handler();
+        public static void OnTextChanged(Primitive name, Action handler) => WinFormsHelper.Get<WF.Control>(name).TextChanged += (sender, e) => handler();
     }
 }

@@ -25,7 +25,17 @@ static class Editor
         return output.ToString().Replace("\r\n", "\n");
     }
 
-    /// <summary>Raises a key event on the editor, as typing would.</summary>
-    public static void Key(string eventName, EventArgs args) =>
-        typeof(Control).GetMethod("On" + eventName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Box, new object[] { args });
+    /// <summary>Puts the code in the editor with the caret at the given place (0 is before the first character).</summary>
+    public static void Type(string code, int caret)
+    {
+        Box.Text = code;
+        Box.Select(caret, 0);
+    }
+
+    /// <summary>Raises an event on a control (the editor by default), as typing or clicking would.</summary>
+    public static T Raise<T>(string eventName, T args, Control control = null) where T : EventArgs
+    {
+        (control ?? Box).GetType().GetMethod("On" + eventName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control ?? Box, new object[] { args });
+        return args;
+    }
 }

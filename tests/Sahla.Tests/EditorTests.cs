@@ -5,12 +5,6 @@ using Xunit;
 /// <summary>The main window and its editor: start, formatting and colouring.</summary>
 public class EditorTests
 {
-    static void Type(string code, int caret)
-    {
-        Editor.Box.Text = code;
-        Editor.Box.Select(caret, 0);
-    }
-
     [Fact]
     public void StartsWithTheEditorAndColouredViewsInTheSettingsFont()
     {
@@ -20,18 +14,20 @@ public class EditorTests
     }
 
     [Fact]
-    public void EnterFormatsTheCodeAndKeepsTheCaret()
+    public void EnterFormatsTheCode()
     {
-        Type("if x>1\r\nwrite line  x\r\nelse\r\nwhile 1 <2\r\nwend\r\nendif", 20);
-        Editor.Key("KeyUp", new KeyEventArgs(Keys.Enter));
-        Assert.Equal("If x > 1\r\n    Write Line x\r\nElse\r\n    While 1 < 2\r\n    Wend\r\nEndIf", Editor.Box.Text);
-        Assert.Equal("x\r\nElse", Editor.Box.Text.Substring(Editor.Box.SelectionStart, 7));
+        Editor.Type("if x>1\r\nwrite line  x\r\nendif", 6);
+        Editor.Raise("MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        Editor.Box.SelectedText = "\r\n";
+        Editor.Raise("KeyUp", new KeyEventArgs(Keys.Enter));
+        Assert.Equal("If x > 1\r\n    \r\n    Write Line x\r\nEndIf", Editor.Box.Text);
+        Assert.Equal(10, Editor.Box.SelectionStart);
     }
 
     [Fact]
     public void FormattingAShorterLineKeepsTheCaretAtItsEnd()
     {
-        Type("a  =  1\r\nb = 2", 7);
+        Editor.Type("a  =  1\r\nb = 2", 7);
         Global.IndentCode();
         Assert.Equal(5, Editor.Box.SelectionStart);
     }
@@ -39,7 +35,7 @@ public class EditorTests
     [Fact]
     public void ColoursTheCodeAndTheCaretLine()
     {
-        Type("If x = 10 + \"a\" ' note\r\nWrite Line \"hi\"", 30);
+        Editor.Type("If x = 10 + \"a\" ' note\r\nWrite Line \"hi\"", 30);
         Global.IndentCode();
         Global.ManageCodeColoring();
         var code = Editor.LabelOf("LblFormat");
@@ -50,7 +46,7 @@ public class EditorTests
         Assert.Equal(Color.FromArgb(223, 17, 17), ColourAt(code, 12));
         Assert.Equal(Color.FromArgb(0, 128, 32), ColourAt(code, 17));
 
-        Editor.Key("MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        Editor.Raise("MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
         Assert.Equal("    Write Line \"hi\" ", Editor.LabelOf("LblLine").Text);
     }
 
