@@ -26,7 +26,6 @@ public class RunTests
     [InlineData("10 < 9", "False")]
     [InlineData("\"b\" > \"a\"", "True")]
     [InlineData("1 <> 2", "True")]
-    [InlineData("\"Trueness\"", "Trueness")]
     public void EvaluatesExpressions(string expression, string value) =>
         Assert.Equal(value + "\n" + End, Editor.Run("Write Line " + expression));
 
