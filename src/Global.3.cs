@@ -221,8 +221,7 @@ public sealed partial class Global
         ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
         return;
       }
-      // Variables are keyed by the first word as typed. Keyword matching ignores case, but this
-      // lookup is case-sensitive.
+      // Variables are keyed by the first word as typed. Keyword matching ignores case.
       _p_vars = Microsoft.SmallVisualBasic.Library.Primitive.SetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d), _p_vars, command);
     }
     else

@@ -77,7 +77,7 @@ namespace Microsoft.SmallVisualBasic.WinForms
 
         public static Primitive AddForm(Primitive name, Primitive title, Primitive width, Primitive height)
         {
-            var form = new WF.Form { Text = title.ToString(), KeyPreview = true };
+            var form = new WF.Form { Text = title.ToString() };
             WinFormsHelper.Add("", name, form, "None", 0);
             form.ClientSize = new System.Drawing.Size((int)Primitive.ToNumber(width), (int)Primitive.ToNumber(height));
             return name;
