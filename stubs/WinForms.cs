@@ -14,8 +14,7 @@ namespace Microsoft.SmallVisualBasic.WinForms
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class ReturnValueTypeAttribute : Attribute
     {
-        public ReturnValueTypeAttribute(VariableType type) => Type = type;
-        public VariableType Type { get; }
+        public ReturnValueTypeAttribute(VariableType type) { }
     }
 
     /// <summary>The program's controls, by name.</summary>

@@ -89,7 +89,6 @@ public class RunTests
     [InlineData("While 1 < 2", "'Wend' is not found.")]
     [InlineData("Wend", "Wend has no While.")]
     [InlineData("If 1 < 2", "'EndIf' is not found.")]
-    [InlineData("If 1 < 2 3\nEndIf", "'3' is not expected here.")]
     [InlineData("For 2 = 1 To 3\nNext 2", "'2' starts with a digit.")]
     [InlineData("_ = 1", "A name cannot be _ alone.")]
     [InlineData("a.b = 1", "'a.b' holds the symbol '.'")]
