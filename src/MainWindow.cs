@@ -39,7 +39,7 @@ public static partial class MainWindow
         Form.AddMenuItem(_p_me, "Save As", "", _SaveAs);
         Form.AddMenuItem(_p_me, "Font", "", _ChooseFont);
         Form.AddMenuItem(_p_me, "Format", "Ctrl+I", Global.IndentCode);
-        Form.AddMenuItem(_p_me, "Run", "F5", Global.Run);
+        Form.AddMenuItem(_p_me, "Run", "F5", _Run);
         _SetFont();
         Control.OnKeyDown(Global.EditorTextBox, _EditorKeyDown);
         Control.OnKeyPress(Global.EditorTextBox, _EditorKeyPress);
@@ -61,6 +61,13 @@ public static partial class MainWindow
         Control.SetFont(Global.EditorTextBox, Global.Ops[1], Global.Ops[2]);
         Control.SetFont(Global.LblFormat, Global.Ops[1], Global.Ops[2]);
         Control.SetFont(Global.LblLine, Global.Ops[1], Global.Ops[2]);
+    }
+
+    /// <summary>Runs the code; the line the run leaves the caret on counts as the caret's line, so the key's KeyUp leaves an error's word selected.</summary>
+    static void _Run()
+    {
+        Global.Run();
+        _CaretLine();
     }
 
     /// <summary>Ctrl+Space shows the completion list; while it is shown, Up, Down, Enter and Escape work in it.</summary>

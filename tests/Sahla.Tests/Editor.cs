@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using WinFormsHelper = Microsoft.SmallVisualBasic.WinForms.WinFormsHelper;
@@ -14,14 +15,14 @@ static class Editor
     public static TextBox Box => WinFormsHelper.Get<TextBox>(Global.EditorTextBox);
     public static Microsoft.SmallVisualBasic.WinForms.RunsLabel LabelOf(string name) => WinFormsHelper.Get<Microsoft.SmallVisualBasic.WinForms.RunsLabel>(name);
 
-    /// <summary>Puts the code in the editor, runs it with the given input and gives what it wrote.</summary>
+    /// <summary>Puts the code in the editor, runs it with the Run command and the given input, and gives what it wrote.</summary>
     public static string Run(string code, string input = "")
     {
-        Box.Text = code;
+        if (Box.Text != code) Box.Text = code;
         var output = new StringWriter();
         Console.SetOut(output);
         Console.SetIn(new StringReader(input + "\n"));
-        Global.Run();
+        Box.FindForm().MainMenuStrip.Items.Cast<ToolStripItem>().First(item => item.Text == "Run").PerformClick();
         return output.ToString().Replace("\r\n", "\n");
     }
 

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Windows.Forms;
 using Xunit;
 
 /// <summary>Running programs (F5): output, input, blocks, loops, statements and errors.</summary>
@@ -66,7 +67,10 @@ public class RunTests
     [Fact]
     public void ReportsTheFirstErrorWithItsWordAndLineAndSelectsIt()
     {
-        var output = Editor.Run("x = 1\nWrite Line x + y\nWrite Line \"not run\"");
+        Editor.Type("x = 1\r\nWrite Line x + y\r\nWrite Line \"not run\"", 0);
+        Editor.Raise("MouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+        var output = Editor.Run(Editor.Box.Text);
+        Editor.Raise("KeyUp", new KeyEventArgs(Keys.F5));
         Assert.Equal("\nError at word 5 on line 2:\n'y' is not known.\nThe program has ended.", output);
         Assert.Equal("y", Editor.Box.SelectedText);
     }
