@@ -284,8 +284,13 @@ namespace Microsoft.SmallVisualBasic.WinForms
         public static void Focus(Primitive name) => WinFormsHelper.Get<WF.Control>(name).Focus();
         public static void SetVisible(Primitive name, Primitive visible) => WinFormsHelper.Get<WF.Control>(name).Visible = Primitive.ConvertToBoolean(visible);
 
-        public static void SetFont(Primitive name, Primitive fontName, Primitive size) =>
-            WinFormsHelper.Get<WF.Control>(name).Font = new System.Drawing.Font(fontName.ToString(), (float)Primitive.ToNumber(size));
+        /// <summary>Sets the control's font, then lays out its form again: a new font resizes an editor box to one line.</summary>
+        public static void SetFont(Primitive name, Primitive fontName, Primitive size)
+        {
+            var control = WinFormsHelper.Get<WF.Control>(name);
+            control.Font = new System.Drawing.Font(fontName.ToString(), (float)Primitive.ToNumber(size));
+            control.Parent?.PerformLayout();
+        }
 
         public static void OnKeyDown(Primitive name, Action handler) =>
             WinFormsHelper.Get<WF.Control>(name).KeyDown += (sender, e) => Raise(handler, KeyName(e), () => e.SuppressKeyPress = e.Handled = true);

@@ -40,8 +40,10 @@ public class FileTests
         try
         {
             Global.Initialize();
+            var size = Editor.Box.Size;
             MainWindow.SetFont("DejaVu Sans Mono", 13);
             Assert.Equal(13, Editor.LabelOf("LblLine").Font.SizeInPoints);
+            Assert.Equal(size, Editor.Box.Size);
             Global.Ops = "";
             Global.Initialize();
             Assert.Equal("DejaVu Sans Mono", Global.Ops[1].ToString());
