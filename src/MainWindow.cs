@@ -268,7 +268,7 @@ public static partial class MainWindow
         }
     }
 
-    /// <summary>Puts the file's code in the editor; English Sahla is turned into native Sahla.</summary>
+    /// <summary>Puts the file's code in the editor and colours it; English Sahla is turned into native Sahla.</summary>
     public static void OpenFile(Primitive path)
     {
         Primitive code = File.ReadContents(path);
@@ -277,6 +277,8 @@ public static partial class MainWindow
             code = Global.ConvertToNativeSahlaCode(Text.Replace(code, Chars.CrLf, Chars.Lf));
         }
         TextBox.SetText(Global.EditorTextBox, code);
+        Global.ColorCode();
+        Global.ColorLine(_CaretLine());
         _p_filename = path;
         _p_changed = "False";
     }

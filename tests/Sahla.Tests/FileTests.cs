@@ -25,9 +25,12 @@ public class FileTests
     {
         var output = Editor.Run(Program, "5\nhi");
         MainWindow.SaveFile(TempFile(".ensahla"));
-        Editor.Box.Text = "";
+        Editor.Type("a = 1", 0);
+        Global.ColorCode();
         MainWindow.OpenFile(TempFile(".ensahla"));
         Assert.DoesNotContain("\r\r", Editor.Box.Text);
+        Assert.Equal(Editor.Box.Text + " ", Editor.LabelOf("LblFormat").Text);
+        Assert.Equal("' every statement ", Editor.LabelOf("LblLine").Text);
         Assert.Equal(output, Editor.Run(Editor.Box.Text, "5\nhi"));
     }
 
