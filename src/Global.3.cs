@@ -33,11 +33,11 @@ public sealed partial class Global
       else
       {
         // EvaluateExpression returns the value at index 1 and, at index 2, the first token it did
-        // not consume. If that index is below the token count, words are left over on the line,
+        // not consume. If that index is not past the token count, words are left over on the line,
         // and the word at that index is the one reported.
         Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)2d);
         Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
-        if (errorIndex < tokenCount)
+        if (errorIndex <= tokenCount)
         {
           ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
           return;
@@ -79,7 +79,7 @@ public sealed partial class Global
           result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)3d);
           text = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
           errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
-          if (errorIndex < tokenCount)
+          if (errorIndex <= tokenCount)
           {
             ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
             return;
@@ -100,7 +100,7 @@ public sealed partial class Global
         // is written without a newline.
         Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)2d);
         Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
-        if (errorIndex < tokenCount)
+        if (errorIndex <= tokenCount)
         {
           ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
           return;
@@ -199,7 +199,7 @@ public sealed partial class Global
         // Sound.Play.
         Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)2d);
         Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
-        if (errorIndex < tokenCount)
+        if (errorIndex <= tokenCount)
         {
           ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
           return;
@@ -216,7 +216,7 @@ public sealed partial class Global
       }
       Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)3d);
       Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
-      if (errorIndex < tokenCount)
+      if (errorIndex <= tokenCount)
       {
         ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
         return;

@@ -196,7 +196,7 @@ public sealed partial class Global {
 			Primitive _v_evaluatedExpression = EvaluateExpression(2);
 			Primitive _v_tokenIndex = _v_evaluatedExpression[2];
 			// Any token left after the condition is reported as unexpected.
-			if ((_v_tokenIndex < ArrayEx.GetCount(_p_tokens))) {
+			if ((_v_tokenIndex <= ArrayEx.GetCount(_p_tokens))) {
 				ReportError(("'" + (_p_tokens[_v_tokenIndex])[3] + "' " + _p__unexpected), _p_lineindex, _v_tokenIndex);
 				return;
 			}

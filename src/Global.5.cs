@@ -24,9 +24,9 @@ public sealed partial class Global
             // the condition value and [2] the token position where parsing stopped.
             var result = EvaluateExpression((Primitive)2);
             var errorPos = Primitive.GetArrayValue(result, (Primitive)2);
-            // A stop position below the token count means tokens were left over after the
+            // A stop position not past the token count means tokens were left over after the
             // condition. The first leftover token is reported as unexpected.
-            if (Primitive.ConvertToBoolean(errorPos < Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens)))
+            if (Primitive.ConvertToBoolean(errorPos <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens)))
             {
                 ReportError(Primitive.op_Concatenate(Primitive.op_Concatenate(Primitive.op_Concatenate((Primitive)"'", Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, errorPos), (Primitive)3)), (Primitive)"' "), Global._p__unexpected), Global._p_lineindex, errorPos);
             }
@@ -44,6 +44,7 @@ public sealed partial class Global
                         Global._p__commentsymbol,
                         "True"
                     );
+                    tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
 
                     if (Primitive.ConvertToBoolean(tokenCount > (Primitive)0))
                     {
@@ -102,7 +103,7 @@ public sealed partial class Global
                     result = EvaluateExpression((Primitive)2);
                     errorPos = Primitive.GetArrayValue(result, (Primitive)2);
 
-                    if (Primitive.ConvertToBoolean(errorPos < Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens)))
+                    if (Primitive.ConvertToBoolean(errorPos <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens)))
                     {
                         ReportError(Primitive.op_Concatenate(Primitive.op_Concatenate(Primitive.op_Concatenate((Primitive)"'", Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, errorPos), (Primitive)3)), (Primitive)"' "), Global._p__unexpected), Global._p_lineindex, errorPos);
                         return;
@@ -120,6 +121,7 @@ public sealed partial class Global
                                 Global._p__commentsymbol,
                                 "True"
                             );
+                            tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
 
                             if (Primitive.ConvertToBoolean(tokenCount > (Primitive)0))
                             {

@@ -148,7 +148,6 @@ public sealed partial class Global
             // An operator other than ")" as the last token has nothing to its right.
             if (((Newpos == Count) && (Text.AreEquals(j, ")", "True") == "False")))
             {
-                Forms.ShowMessage("1","Message");
                 ReportError(_p__norightoperand, _p_lineindex, Newpos);
         {
             Primitive newres = "";
@@ -166,7 +165,7 @@ public sealed partial class Global
         Primitive Right = Results2[1];
         Left = Math.Power(Left, Right);
         Newpos = Results2[2];
-        j = _p_tokens[Newpos][3];
+        j = Text.Trim(_p_tokens[Newpos][3]);
     }
         Primitive powerRes = "";
         powerRes["1"] = Left;

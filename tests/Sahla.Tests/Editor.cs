@@ -33,6 +33,26 @@ static class Editor
         Box.Select(caret, 0);
     }
 
+    /// <summary>Does the action, giving each dialog it opens the answer; gives the dialogs' titles.</summary>
+    public static string Answering(DialogResult answer, Action action)
+    {
+        var titles = "";
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += (sender, e) =>
+        {
+            foreach (var open in Application.OpenForms.Cast<Form>().ToArray())
+                if (open != Box.FindForm())
+                {
+                    titles += open.Text;
+                    open.DialogResult = answer;
+                }
+        };
+        timer.Start();
+        action();
+        timer.Dispose();
+        return titles;
+    }
+
     /// <summary>Raises an event on a control (the editor by default), as typing or clicking would.</summary>
     public static T Raise<T>(string eventName, T args, Control control = null) where T : EventArgs
     {

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -74,16 +72,8 @@ public class FileTests
     /// <summary>Closes the window, answering the question if one is asked; gives whether it stays open.</summary>
     static bool Close(DialogResult answer)
     {
-        var form = Editor.Box.FindForm();
-        var timer = new Timer { Interval = 100 };
-        timer.Tick += (sender, e) =>
-        {
-            foreach (var open in Application.OpenForms.Cast<Form>().ToArray())
-                if (open != form) open.DialogResult = answer;
-        };
-        timer.Start();
-        var closing = Editor.Raise("FormClosing", new FormClosingEventArgs(CloseReason.UserClosing, false), form);
-        timer.Dispose();
+        var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+        Editor.Answering(answer, () => Editor.Raise("FormClosing", closing, Editor.Box.FindForm()));
         return closing.Cancel;
     }
 }

@@ -99,6 +99,14 @@ public class RunTests
     [InlineData("Write Line (1 + 2", ") is expected.")]
     [InlineData("Write Line (", "A value is missing.")]
     [InlineData("Write Line To", "'To' is not expected here.")]
-    public void ReportsEachError(string code, string message) =>
-        Assert.Contains(":\n" + message + "\n", Editor.Run(code));
+    [InlineData("Write Line 1 +", "A value is missing.")]
+    [InlineData("x = 1 )", "')' is not expected here.")]
+    [InlineData("If 1 < 2 )\nEndIf", "')' is not expected here.")]
+    [InlineData("If 1 > 2\nElseIf 1 < 2 )\nEndIf", "')' is not expected here.")]
+    public void ReportsEachError(string code, string message)
+    {
+        var output = "";
+        Assert.Equal("", Editor.Answering(DialogResult.OK, () => output = Editor.Run(code)));
+        Assert.Contains(":\n" + message + "\n", output);
+    }
 }
