@@ -169,6 +169,7 @@ public sealed partial class Global
                             Global._p__commentsymbol,
                             "True"
                         );
+                        tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
 
                         if (Primitive.ConvertToBoolean(tokenCount > (Primitive)0))
                         {
