@@ -10,14 +10,13 @@ public sealed partial class Global
   {
     Primitive indentLineText = (Primitive)"";
     Primitive numberOfTokens = ArrayEx.GetCount(_p_tokens);
-    // A line counts as ending in a comment only when it has exactly three tokens and the third
-    // token's text is an empty string literal.
-    Primitive lastTokenIsRem = Primitive.op_And(numberOfTokens == (Primitive)3, Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, (Primitive)3), (Primitive)3), (Primitive)"\"\"", (Primitive)"True"));
-    Primitive nextLineIsNotCodeOutputLine = Primitive.op_And(Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, (Primitive)1), (Primitive)3), _p__write, (Primitive)"False"), Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, (Primitive)2), (Primitive)3), _p__line, (Primitive)"False"));
-    // Two-token lines and lines ending in that empty comment are cut to two tokens, and the second
-    // token is overwritten with the line keyword, unless the line starts with write or has line as
-    // its second token.
-    if (Primitive.ConvertToBoolean(Primitive.op_And(nextLineIsNotCodeOutputLine, Primitive.op_Or(numberOfTokens == (Primitive)2, lastTokenIsRem))))
+    // A line ends in an empty text only when it has exactly three tokens and the third token's
+    // text is an empty string literal.
+    Primitive lastTokenIsEmptyText = Primitive.op_And(numberOfTokens == (Primitive)3, Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, (Primitive)3), (Primitive)3), (Primitive)"\"\"", (Primitive)"True"));
+    Primitive isWriteLine = Primitive.op_And(Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, (Primitive)1), (Primitive)3), _p__write, (Primitive)"False"), Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, (Primitive)2), (Primitive)3), _p__line, (Primitive)"False"));
+    // A line that starts with write and line and has no more tokens, or only that empty text, is
+    // cut to two tokens, and the second token is overwritten with the line keyword.
+    if (Primitive.ConvertToBoolean(Primitive.op_And(isWriteLine, Primitive.op_Or(numberOfTokens == (Primitive)2, lastTokenIsEmptyText))))
     {
       numberOfTokens = (Primitive)2;
       _p_tokens = Primitive.SetArrayValue(Primitive.SetArrayValue(_p__line, Primitive.GetArrayValue(_p_tokens, (Primitive)2), (Primitive)3), _p_tokens, (Primitive)2);
@@ -36,8 +35,8 @@ public sealed partial class Global
       // starting with the comment symbol.
       if (Primitive.ConvertToBoolean(i < numberOfTokens))
       {
-        Primitive nextTokenArray = Text.Trim(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, i + (Primitive)1), (Primitive)3));
-        if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(nextTokenArray, (Primitive)1) != _p__commentsymbol))
+        Primitive nextTokenText = Text.Trim(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, i + (Primitive)1), (Primitive)3));
+        if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(nextTokenText, (Primitive)1) != _p__commentsymbol))
         {
           tknSpacer = (Primitive)" ";
         }
@@ -216,7 +215,7 @@ public sealed partial class Global
           previousWord = chars;
           chars = (Primitive)"";
         }
-        if (Primitive.ConvertToBoolean(Primitive.op_Or(Primitive.op_Or(c == _p__commentsymbol, c == (Primitive)"\""), ArrayEx.ContainsValue(_p_opertors, c))))
+        if (Primitive.ConvertToBoolean(Primitive.op_Or(Primitive.op_Or(c == _p__commentsymbol, c == (Primitive)"\""), ArrayEx.ContainsValue(_p_operators, c))))
         {
           if (Primitive.ConvertToBoolean(copyText != (Primitive)""))
           {

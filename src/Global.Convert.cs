@@ -76,10 +76,8 @@ public sealed partial class Global
       _p_desttokes = SetArrayValue(_p__enchime, _p_desttokes, _p__enchime);
       _p_orgtokes = SetArrayValue(_p__integraldivision, _p_orgtokes, _p__enintegraldivision);
       _p_desttokes = SetArrayValue(_p__enintegraldivision, _p_desttokes, _p__enintegraldivision);
-      // Lookups go through the _p__encommmentsymbol key, spelled with three m's. Any code that
-      // reads the comment symbol must use this same name.
-      _p_orgtokes = SetArrayValue(_p__commentsymbol, _p_orgtokes, _p__encommmentsymbol);
-      _p_desttokes = SetArrayValue(_p__encommmentsymbol, _p_desttokes, _p__encommmentsymbol);
+      _p_orgtokes = SetArrayValue(_p__commentsymbol, _p_orgtokes, _p__encommentsymbol);
+      _p_desttokes = SetArrayValue(_p__encommentsymbol, _p_desttokes, _p__encommentsymbol);
       
     }
     else
@@ -145,8 +143,8 @@ public sealed partial class Global
       _p_desttokes = SetArrayValue(_p__chime, _p_desttokes, _p__enchime);
       _p_orgtokes = SetArrayValue(_p__enintegraldivision, _p_orgtokes, _p__enintegraldivision);
       _p_desttokes = SetArrayValue(_p__integraldivision, _p_desttokes, _p__enintegraldivision);
-      _p_orgtokes = SetArrayValue(_p__encommmentsymbol, _p_orgtokes, _p__encommmentsymbol);
-      _p_desttokes = SetArrayValue(_p__commentsymbol, _p_desttokes, _p__encommmentsymbol);
+      _p_orgtokes = SetArrayValue(_p__encommentsymbol, _p_orgtokes, _p__encommentsymbol);
+      _p_desttokes = SetArrayValue(_p__commentsymbol, _p_desttokes, _p__encommentsymbol);
       
     }
   }
@@ -229,7 +227,7 @@ public sealed partial class Global
       }
       // Passes the comment symbol as written in the source language, which is the one that appears
       // in the input text.
-      Tokenize(I, _p_lineindex, GetArrayValue(_p_orgtokes, _p__encommmentsymbol), "False");
+      Tokenize(I, _p_lineindex, GetArrayValue(_p_orgtokes, _p__encommentsymbol), "False");
       // The counted spaces are written back in front of the converted line. For example, a line
       // indented by 4 spaces comes out with exactly 4 spaces before its converted text.
       ArrayEx.Append(D, Text.Append(Text.Repeat(" ", J), ConvertLine()));

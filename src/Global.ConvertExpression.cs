@@ -17,12 +17,12 @@ public sealed partial class Global
         // A trailing comment arrives as the token just after the expression; it is carried into
         // the output in the target form.
         Primitive tokenText = _p_tokens[nextPosition][3d];
-        if (Text.StartsWith(Text.Trim(tokenText), _p_orgtokes[_p__encommmentsymbol]) == "True")
+        if (Text.StartsWith(Text.Trim(tokenText), _p_orgtokes[_p__encommentsymbol]) == "True")
         {
-            Primitive commentIndex = Text.IndexOf(tokenText, _p_orgtokes[_p__encommmentsymbol], 1d, "False");
+            Primitive commentIndex = Text.IndexOf(tokenText, _p_orgtokes[_p__encommentsymbol], 1d, "False");
             // Only the comment marker character is swapped; the rest of the comment text is kept
             // as written.
-            tokenText[commentIndex] = _p_desttokes[_p__encommmentsymbol];
+            tokenText[commentIndex] = _p_desttokes[_p__encommentsymbol];
             Primitive output = "";
             output[1d] = result[1d] + tokenText;
             // Steps past the comment token as well, so the caller does not process it again.

@@ -16,9 +16,9 @@ public sealed partial class Global
     Primitive funcname = Text.Trim(Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, 1d), 3d));
     // Checked before any keyword so a commented line is never read as a statement. Only element 1
     // of the text is swapped for the target comment symbol, and the rest is returned as it is.
-    if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(funcname, 1d) == Primitive.GetArrayValue(Global._p_orgtokes, Global._p__encommmentsymbol)))
+    if (Primitive.ConvertToBoolean(Primitive.GetArrayValue(funcname, 1d) == Primitive.GetArrayValue(Global._p_orgtokes, Global._p__encommentsymbol)))
     {
-      funcname = Primitive.SetArrayValue(Primitive.GetArrayValue(Global._p_desttokes, Global._p__encommmentsymbol), funcname, 1d);
+      funcname = Primitive.SetArrayValue(Primitive.GetArrayValue(Global._p_desttokes, Global._p__encommentsymbol), funcname, 1d);
       return funcname;
     }
 
@@ -240,31 +240,31 @@ public sealed partial class Global
     Primitive forfrom = Primitive.GetArrayValue(expresion, 1d);
     // Element 2 of the expression result is used as the index of the token that ended the
     // expression. The end value is built from the token after it.
-    Primitive _enlineindex = Primitive.GetArrayValue(expresion, 2d);
-    Primitive forstr = Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, _enlineindex), 3d);
-    expresion = Global.BuildExpressionText(_enlineindex + 1d);
+    Primitive _entokenindex = Primitive.GetArrayValue(expresion, 2d);
+    Primitive forstr = Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, _entokenindex), 3d);
+    expresion = Global.BuildExpressionText(_entokenindex + 1d);
     Primitive forto = Primitive.GetArrayValue(expresion, 1d);
-    _enlineindex = Primitive.GetArrayValue(expresion, 2d);
-    // hasstep stays "True" unless a Step keyword follows the end value. While it is "True", the
+    _entokenindex = Primitive.GetArrayValue(expresion, 2d);
+    // nostep stays "True" unless a Step keyword follows the end value. While it is "True", the
     // header is returned without a Step clause.
-    Primitive hasstep = "True";
+    Primitive nostep = "True";
     Primitive forstep = default(Primitive);
     // For "For i = 1 To 10 Step 2" (8 tokens), the end value ends at token 7. Since 7 <= 8, token
     // 7 is checked for Step and the step value starts at token 8. An index past the last token
     // means there is no Step.
-    if (Primitive.ConvertToBoolean(_enlineindex <= _enlen))
+    if (Primitive.ConvertToBoolean(_entokenindex <= _enlen))
     {
-      forstr = Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, _enlineindex), 3d);
+      forstr = Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, _entokenindex), 3d);
       if (Primitive.ConvertToBoolean(Text.AreEquals(forstr, Primitive.GetArrayValue(Global._p_orgtokes, Global._p__enstep), "False")))
       {
-        expresion = Global.BuildExpressionText(_enlineindex + 1d);
+        expresion = Global.BuildExpressionText(_entokenindex + 1d);
         forstep = Primitive.GetArrayValue(expresion, 1d);
-        hasstep = "False";
+        nostep = "False";
       }
     }
 
     Primitive enfor = (((((((Primitive.GetArrayValue(Global._p_desttokes, Global._p__enfor) + " ") + Primitive.GetArrayValue(Global._p_vars, forvar)) + " = ") + forfrom) + " ") + Primitive.GetArrayValue(Global._p_desttokes, Global._p__ento)) + " ") + forto;
-    if (Primitive.ConvertToBoolean(hasstep))
+    if (Primitive.ConvertToBoolean(nostep))
     {
       return enfor;
     }

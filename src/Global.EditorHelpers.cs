@@ -100,10 +100,10 @@ public partial class Global
     return (0);
   }
   
-  public static void FixNextVarName(Primitive ixdex, Primitive lineText)
+  public static void FixNextVarName(Primitive index, Primitive lineText)
   {
     // Find start of for
-    Primitive _startat_ = ixdex;
+    Primitive _startat_ = index;
     Primitive _lineText = lineText;
     // Only lines whose trimmed text begins with the For keyword and a space are handled; anything
     // else returns before tokenizing.
@@ -115,7 +115,7 @@ public partial class Global
     Tokenize(_lineText, 1, _p__commentsymbol, "True");
     // Get for var, check valid
     Primitive _oldvar_ = Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 2), 3);
-    if (_oldvar_ == "" || IsValidVarName2(_oldvar_) == "False")
+    if (_oldvar_ == "" || IsUsableVarName(_oldvar_) == "False")
     {
       return;
     }
@@ -151,7 +151,7 @@ public partial class Global
       TextBox.SetSelectionStart(_p_editortextbox, _newvarpos + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 2), 2) - 1);
       TextBox.SetSelectionLength(_p_editortextbox, Text.GetLength(_newvar));
       TextBox.SetSelectedText(_p_editortextbox, _oldvar_);
-      // Put corrent cursor pos
+      // Put current cursor pos
       TextBox.SetCaretIndex(_p_editortextbox, _curpos_);
     }
   }
@@ -162,12 +162,12 @@ public partial class Global
     Primitive _text_ = TextBox.GetText(_p_editortextbox);
     // Searches backwards from the caret, so only lines fully above the caret's line are scanned;
     // with no earlier line feed the result is empty.
-    Primitive _endlindeat_ = TextEx.IndexOf(_text_, Chars.Lf, TextBox.GetCaretIndex(_p_editortextbox), "True");
-    if (_endlindeat_ == 0)
+    Primitive _endlineat_ = TextEx.IndexOf(_text_, Chars.Lf, TextBox.GetCaretIndex(_p_editortextbox), "True");
+    if (_endlineat_ == 0)
     {
       return (Array.EmptyArray);
     }
-    Primitive _allcodelines_ = Text.Split(TextEx.SubText(_text_, 1, _endlindeat_ - 1), Chars.Lf, "True", "True");
+    Primitive _allcodelines_ = Text.Split(TextEx.SubText(_text_, 1, _endlineat_ - 1), Chars.Lf, "True", "True");
     _p_vars = Array.EmptyArray;
     Primitive _lines = _allcodelines_;
     Primitive _indexes = Array.GetAllIndices(_lines);
@@ -197,7 +197,7 @@ public partial class Global
           // Name, may not be valid, later
           Primitive _possiblename_ = Text.Trim(Text.GetSubText(_line, 1, _nextspaceat_ - 1));
           // Add
-          if (_possiblename_ != "" && IsValidVarName2(_possiblename_) && Primitive.GetArrayValue(_p_vars, _possiblename_) == "")
+          if (_possiblename_ != "" && IsUsableVarName(_possiblename_) && Primitive.GetArrayValue(_p_vars, _possiblename_) == "")
           {
             _p_vars = Primitive.SetArrayValue(_possiblename_, _p_vars, _possiblename_);
           }

@@ -43,9 +43,9 @@ public sealed partial class Global
     {
       var index = i;
       Primitive node2 = "";
-      var o = ParseExpression(i += 1);
-      var op = o[1];
-      i = o[2];
+      var inner = ParseExpression(i += 1);
+      var value = inner[1];
+      i = inner[2];
       // The bound check runs first so a missing ")" at the end of the tokens does not index past
       // the last one. The error then points at the opening bracket.
       if (i <= count && Text.AreEquals(_p_tokens[i][3], ")", "True"))
@@ -56,7 +56,7 @@ public sealed partial class Global
       {
         ReportError(") " + _p__isexpected, _p_lineindex, index);
       }
-      node2[1] = op;
+      node2[1] = value;
       Array.AddNextItem(node2, i);
       return node2;
     }
@@ -120,7 +120,7 @@ public sealed partial class Global
       Array.AddNextItem(node9, i + 1);
       return node9;
     }
-    else if (ArrayEx.ContainsValue(_p_opertors, word) || GetBasicWordIndex(word) > 0)
+    else if (ArrayEx.ContainsValue(_p_operators, word) || GetBasicWordIndex(word) > 0)
     {
       ReportError("'" + word + "' " + _p__unexpected, _p_lineindex, i);
     }

@@ -40,7 +40,7 @@ public sealed partial class Global
         _p__enclick = "Click";
         _p__enchime = "Chime";
         _p__enintegraldivision = "\\";
-        _p__encommmentsymbol = "'";
+        _p__encommentsymbol = "'";
         _p__true = _p__entrue;
         _p__false = _p__enfalse;
         _p__if = _p__enif;
@@ -70,7 +70,7 @@ public sealed partial class Global
         _p__click = _p__enclick;
         _p__chime = _p__enchime;
         _p__integraldivision = _p__enintegraldivision;
-        _p__commentsymbol = _p__encommmentsymbol;
+        _p__commentsymbol = _p__encommentsymbol;
 
         _p__proend = "The program has ended.";
         _p__errorattoken = "Error at word ";
@@ -87,14 +87,14 @@ public sealed partial class Global
         _p__nostepvalue = "A value is expected after Step.";
         _p__notfound = "is not found.";
         _p__startswithdigit = "starts with a digit.";
-        _p__singlehyphen = "A name cannot be _ alone.";
+        _p__singleunderscore = "A name cannot be _ alone.";
         _p__invalidsymbol = "holds the symbol";
         _p__nofor = "Next has no For.";
         _p__nowhile = "Wend has no While.";
         _p__wrongcountername = "is not the counter";
         _p__norightoperand = "A value is missing.";
         _p__savechanges = "Save changes";
-        _p__confirmcllosing = "The code has changed. Yes: save it first.";
+        _p__confirmclosing = "The code has changed. Yes: save it first.";
         _p__discardchanges = "No: discard the changes.";
         _p__cancelclosing = "Cancel: go back to the code.";
         _p__condition = "Condition";
@@ -102,7 +102,7 @@ public sealed partial class Global
         _p_commandscompletionlist = _List(_p__if, _p__elseif, _p__else, _p__endif, _p__while, _p__wend, _p__for, _p__next, _p__exitloop, _p__write, _p__wait, _p__sound);
         _p_operatorscompletionlist = _List(_p__true, _p__false, _p__and, _p__or, _p__to, _p__step, _p__line, _p__read, _p__text, _p__number, _p__random, _p__beep, _p__bell, _p__ding, _p__click, _p__chime);
         _p_basicwords = Text.Split(ArrayEx.Join(_p_commandscompletionlist, " ") + " " + ArrayEx.Join(_p_operatorscompletionlist, " "), " ", "False", "False");
-        _p_opertors = _List("+", "-", "*", "/", _p__integraldivision, "%", "^", "=", "<", ">", "(", ")");
+        _p_operators = _List("+", "-", "*", "/", _p__integraldivision, "%", "^", "=", "<", ">", "(", ")");
         _p_counternames = _List("i", "j", "k", "n", "m");
         _p_whilestack = "WhileStack";
         _p_forstack = "ForStack";

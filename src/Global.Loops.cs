@@ -115,7 +115,7 @@ public sealed partial class Global {
 				return "False";
 			} else {
 				if (Text.AreEquals(_v_varNameString, "_", "True")) {
-					ReportError(_p__singlehyphen, _v_line, _v_tokenIndex);
+					ReportError(_p__singleunderscore, _v_line, _v_tokenIndex);
 					return "False";
 				} else {
 					Primitive _v_chars = _v_varNameString;
@@ -143,7 +143,7 @@ public sealed partial class Global {
 		/// GetBasicWordIndex and reports no error.
 		/// </summary>
 		[Microsoft.SmallVisualBasic.WinForms.ReturnValueType(VariableType.Array)]
-		public static Primitive IsValidVarName2(Primitive name) {
+		public static Primitive IsUsableVarName(Primitive name) {
 			Primitive _v_name = name;
 			if (((Text.IsNumeric(_v_name[1]) || (GetBasicWordIndex(_v_name) > 0)))) {
 				return "False";

@@ -137,7 +137,7 @@ public sealed partial class Global
         {
             // A token that is neither an operator nor a keyword is reported as unexpected, and
             // parsing stops with the left value.
-            if (((ArrayEx.ContainsValue(_p_opertors, j) == "False") && (GetBasicWordIndex(j) == 0)))
+            if (((ArrayEx.ContainsValue(_p_operators, j) == "False") && (GetBasicWordIndex(j) == 0)))
             {
             ReportError("'" + j + "' " + _p__unexpected, _p_lineindex, Newpos);
                 Primitive newres = "";

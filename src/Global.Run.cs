@@ -219,11 +219,11 @@ public sealed partial class Global {
 	{
 		get
 		{
-			return _p__confirmcllosing;
+			return _p__confirmclosing;
 		}
 		set
 		{
-			_p__confirmcllosing = value;
+			_p__confirmclosing = value;
 		}
 	}
 
@@ -257,7 +257,7 @@ public sealed partial class Global {
 		// Every call adds another Tick handler, so this is meant to be called once.
 		Timer.Tick += ManageCodeColoring;
 	}
-	public static void Tokenize(Primitive line, Primitive lineNum, Primitive commmentSymbol, Primitive ignoreComments)
+	public static void Tokenize(Primitive line, Primitive lineNum, Primitive commentSymbol, Primitive ignoreComments)
 	{_p_tokens = Array.EmptyArray;
 		Primitive _p_ind = 1;Primitive _p_inStr = "";Primitive _p_strStart = 0;Primitive _p_isStr = "False";Primitive _p_len = TextEx.GetLength(line);Primitive _p_end = Text.ToNumber(_p_len);Primitive _p_step = 1;Primitive _p_index = Text.ToNumber(1);while (true)
 		{
@@ -308,7 +308,7 @@ public sealed partial class Global {
 			{
 				// This test sits after the string branch, so the comment symbol inside quotes
 				// stays string text.
-				if (Primitive.ConvertToBoolean(_p_c == commmentSymbol))
+				if (Primitive.ConvertToBoolean(_p_c == commentSymbol))
 				{
 					// The pending word is flushed before returning, so text right before the
 					// symbol is kept.
@@ -373,7 +373,7 @@ public sealed partial class Global {
 						_p_inStr = "";
 					}
 				}
-				else if (Primitive.ConvertToBoolean(ArrayEx.ContainsValue(_p_opertors, _p_c)))
+				else if (Primitive.ConvertToBoolean(ArrayEx.ContainsValue(_p_operators, _p_c)))
 				{
 					if (Primitive.ConvertToBoolean(_p_inStr != ""))
 					{

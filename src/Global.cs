@@ -23,14 +23,14 @@ public sealed partial class Global
     static Primitive _p__nostepvalue;
     static Primitive _p__notfound;
     static Primitive _p__startswithdigit;
-    static Primitive _p__singlehyphen;
+    static Primitive _p__singleunderscore;
     static Primitive _p__invalidsymbol;
     static Primitive _p__nofor;
     static Primitive _p__nowhile;
     static Primitive _p__wrongcountername;
     static Primitive _p__norightoperand;
     static Primitive _p__savechanges;
-    static Primitive _p__confirmcllosing;
+    static Primitive _p__confirmclosing;
     static Primitive _p__discardchanges;
     static Primitive _p__cancelclosing;
     static Primitive _p__condition;
@@ -69,7 +69,7 @@ public sealed partial class Global
     static Primitive _p_basicwords;
     static Primitive _p_commandscompletionlist;
     static Primitive _p_operatorscompletionlist;
-    static Primitive _p_opertors;
+    static Primitive _p_operators;
     static Primitive _p_fontnames;
     static Primitive _p__settingsfile;
     static Primitive _p__settings;
@@ -103,7 +103,7 @@ public sealed partial class Global
     static Primitive _p__enclick;
     static Primitive _p__enchime;
     static Primitive _p__enintegraldivision;
-    static Primitive _p__encommmentsymbol;
+    static Primitive _p__encommentsymbol;
     static Primitive _p_orgtokes;
     static Primitive _p_desttokes;
     static Primitive _p_statements;
