@@ -13,10 +13,9 @@ public sealed partial class Global
   /// </summary>
   public static void InitTransTokes(Primitive forwardConversion)
   {
-    Primitive A = forwardConversion;
     // True maps native tokens to English ones; anything else maps English tokens back to native
     // ones.
-    if (ConvertToBoolean(A))
+    if (ConvertToBoolean(forwardConversion))
     {
       _p_orgtokes = SetArrayValue(_p__true, _p_orgtokes, _p__entrue);
       _p_desttokes = SetArrayValue(_p__entrue, _p_desttokes, _p__entrue);
@@ -152,73 +151,66 @@ public sealed partial class Global
   [ReturnValueType(VariableType.String)]
   public static Primitive ConvertToNativeSahlaCode(Primitive enCode)
   {
-    Primitive A = enCode;
     // The literals "True" and "False" go in as direction flags. toEnSahla is "True" while
     // forwardConversion is "False", so the given English code is converted back to native tokens.
-    return _ConvertSahlaCode(A, "True", "False");
+    return _ConvertSahlaCode(enCode, "True", "False");
   }
   
   [ReturnValueType(VariableType.String)]
   public static Primitive ConvertSahlaCode(Primitive toEnSahla)
   {
-    Primitive A = toEnSahla;
     // CRLF is reduced to LF first, so splitting on LF alone leaves no stray carriage return at the
     // end of each line.
-    Primitive B = Text.Replace(TextBox.GetText(_p_editortextbox), Chars.CrLf, Chars.Lf);
+    Primitive code = Text.Replace(TextBox.GetText(_p_editortextbox), Chars.CrLf, Chars.Lf);
     // Here the editor text is the input and the conversion is always forward. The caller's flag
     // only decides toEnSahla.
-    return _ConvertSahlaCode(B, A, "True");
+    return _ConvertSahlaCode(code, toEnSahla, "True");
     
   }
   
   [ReturnValueType(VariableType.String)]
   static Primitive _ConvertSahlaCode(Primitive code, Primitive toEnSahla, Primitive forwardConversion)
   {
-    Primitive A = code;
-    Primitive B = toEnSahla;
-    Primitive C = forwardConversion;
     // The direction is kept in a global rather than passed on, for use by the later steps.
-    _p_converttoensahla = B;
+    _p_converttoensahla = toEnSahla;
     // Both tables must be built before Tokenize runs, because it reads the comment symbol from
     // _p_orgtokes.
-    InitTransTokes(C);
-    MapLetters(C);
+    InitTransTokes(forwardConversion);
+    MapLetters(forwardConversion);
     // Clears the variable list so names gathered in an earlier conversion do not carry over.
     _p_vars = Array.EmptyArray;
-    _p_statements = Text.Split(A, Chars.Lf, "False", "False");
+    _p_statements = Text.Split(code, Chars.Lf, "False", "False");
     // Line numbers are 1-based and go up once per split line, blank ones included.
     _p_lineindex = 1.0;
-    Primitive D = Array.EmptyArray;
-    Primitive E = _p_statements;
-    Primitive F = Array.GetAllIndices(E);
-    Primitive G = Array.GetItemCount(F);
-    Primitive H = 1.0;
+    Primitive converted = Array.EmptyArray;
+    Primitive indices = Array.GetAllIndices(_p_statements);
+    Primitive lineCount = Array.GetItemCount(indices);
+    Primitive position = 1.0;
     while (true)
     {
-      if (!ConvertToBoolean((H <= G)))
+      if (!ConvertToBoolean((position <= lineCount)))
       {
         break;
       }
-      Primitive I = GetArrayValue(E, GetArrayValue(F, H));
-      H += 1.0;
+      Primitive line = GetArrayValue(_p_statements, GetArrayValue(indices, position));
+      position += 1.0;
       // Counts leading spaces only. A tab or any other character ends the count, so tab
       // indentation is not kept. A line made only of spaces counts its full length.
-      Primitive J = 0.0;
-      Primitive K = I;
-      Primitive L = Array.GetAllIndices(K);
-      Primitive M = Array.GetItemCount(L);
-      Primitive N = 1.0;
+      Primitive indent = 0.0;
+      Primitive charIndices = Array.GetAllIndices(line);
+      Primitive charCount = Array.GetItemCount(charIndices);
+      Primitive charPosition = 1.0;
       while (true)
       {
-        if (!ConvertToBoolean((N <= M)))
+        if (!ConvertToBoolean((charPosition <= charCount)))
         {
           break;
         }
-        Primitive O = GetArrayValue(K, GetArrayValue(L, N));
-        N += 1.0;
-        if (ConvertToBoolean(O == " "))
+        Primitive ch = GetArrayValue(line, GetArrayValue(charIndices, charPosition));
+        charPosition += 1.0;
+        if (ConvertToBoolean(ch == " "))
         {
-          J += 1.0;
+          indent += 1.0;
         }
         else
         {
@@ -227,13 +219,13 @@ public sealed partial class Global
       }
       // Passes the comment symbol as written in the source language, which is the one that appears
       // in the input text.
-      Tokenize(I, _p_lineindex, GetArrayValue(_p_orgtokes, _p__encommentsymbol), "False");
+      Tokenize(line, _p_lineindex, GetArrayValue(_p_orgtokes, _p__encommentsymbol), "False");
       // The counted spaces are written back in front of the converted line. For example, a line
       // indented by 4 spaces comes out with exactly 4 spaces before its converted text.
-      ArrayEx.Append(D, Text.Append(Text.Repeat(" ", J), ConvertLine()));
+      ArrayEx.Append(converted, Text.Append(Text.Repeat(" ", indent), ConvertLine()));
       _p_lineindex += 1.0;
     }
     // Output lines are joined with CRLF, even though the input was split on LF only.
-    return ArrayEx.Join(D, Chars.CrLf);
+    return ArrayEx.Join(converted, Chars.CrLf);
   }
 }
