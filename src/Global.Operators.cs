@@ -3,8 +3,6 @@ using Microsoft.SmallVisualBasic.Library;
 using Microsoft.SmallVisualBasic.WinForms;
 public sealed partial class Global
 {
-    #region Methods
-
     /// <summary>
     /// Parses one comparison over two additive expressions and returns an array whose item 1 is the
     /// value and item 2 is the next token position. Only one comparison is applied, with no
@@ -213,5 +211,4 @@ public sealed partial class Global
         Array.AddNextItem(newres,NewPos);
         return newres;
     }
-    #endregion Methods
 }

@@ -1,11 +1,6 @@
-#pragma warning disable 108, 114, 139, 469, 1685
 using System;
 using Microsoft.SmallVisualBasic.Library;
 using Microsoft.SmallVisualBasic.WinForms;
-using System.Security.AccessControl;
-using Microsoft.Win32.SafeHandles;
-using System.Collections;
-using System.Collections.Generic;
 using static Microsoft.SmallVisualBasic.WinForms.WinFormsHelper;
 using Array = Microsoft.SmallVisualBasic.Library.Array;
 using Stack = Microsoft.SmallVisualBasic.Library.Stack;

@@ -123,15 +123,4 @@ public sealed partial class Global
     static Primitive _p_indentlevel;
     static Primitive _p_converttoensahla;
 
-    // Temporary arrays
-    static Primitive __tmparray__1;
-    /// <summary>
-    /// The temporary arrays are static as well. Two uses of the same one that overlap, such as a
-    /// nested call, would overwrite each other's contents.
-    /// </summary>
-    static Primitive __tmparray__3;
-    static Primitive __tmparray__4;
-    static Primitive __tmparray__5;
-    static Primitive __tmparray__6;
-
 }
