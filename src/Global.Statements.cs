@@ -1,4 +1,7 @@
 using System;
+using Microsoft.SmallVisualBasic;
+using Microsoft.SmallVisualBasic.Library;
+using Microsoft.SmallVisualBasic.WinForms;
 
 public sealed partial class Global
 {
@@ -9,235 +12,234 @@ public sealed partial class Global
   /// </summary>
   public static void ExecuteLine()
   {
-    Microsoft.SmallVisualBasic.Library.Primitive tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(_p_tokens);
-    if ((tokenCount == (Microsoft.SmallVisualBasic.Library.Primitive)0d) || (Microsoft.SmallVisualBasic.Library.TextWindow.IsClosed))
+    Primitive tokenCount = ArrayEx.GetCount(_p_tokens);
+    if ((tokenCount == 0) || (TextWindow.IsClosed))
     {
       return;
     }
     // The first word is trimmed before any keyword test, and keywords are compared without regard
     // to case.
-    Microsoft.SmallVisualBasic.Library.Primitive command = Microsoft.SmallVisualBasic.Library.Text.Trim(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)1d), (Microsoft.SmallVisualBasic.Library.Primitive)3d));
+    Primitive command = Text.Trim(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 1), 3));
     // Only the first character is checked, so a comment symbol touching the first word still makes
     // the whole line a comment.
-    if (Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(command, (Microsoft.SmallVisualBasic.Library.Primitive)1d) == _p__commentsymbol)
+    if (Primitive.GetArrayValue(command, 1) == _p__commentsymbol)
     {
       return;
     }
-    if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__wait, "False"))
+    if (Text.AreEquals(command, _p__wait, "False"))
     {
       // A Wait with no argument pauses one second, which is 1000 ms.
-      if (tokenCount == (Microsoft.SmallVisualBasic.Library.Primitive)1d)
+      if (tokenCount == 1)
       {
-        Microsoft.SmallVisualBasic.Library.Program.Delay((Microsoft.SmallVisualBasic.Library.Primitive)1000d);
+        Program.Delay(1000);
       }
       else
       {
         // EvaluateExpression returns the value at index 1 and, at index 2, the first token it did
         // not consume. If that index is not past the token count, words are left over on the line,
         // and the word at that index is the one reported.
-        Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)2d);
-        Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
+        Primitive result = EvaluateExpression(2);
+        Primitive errorIndex = Primitive.GetArrayValue(result, 2);
         if (errorIndex <= tokenCount)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, errorIndex), 3) + "' " + _p__unexpected, _p_lineindex, errorIndex);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Primitive duration = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
-        if (Microsoft.SmallVisualBasic.Library.Text.IsNumeric(duration))
+        Primitive duration = Primitive.GetArrayValue(result, 1);
+        if (Text.IsNumeric(duration))
         {
-          Microsoft.SmallVisualBasic.Library.Program.Delay(duration);
+          Program.Delay(duration);
         }
         else
         {
           // Non-numeric durations are rejected before Program.Delay runs, and the error points at
           // the first argument, token 2.
-          ReportError("'" + duration + "' " + _p__invalidduration, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
+          ReportError("'" + duration + "' " + _p__invalidduration, _p_lineindex, 2);
         }
       }
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__write, "False"))
+    else if (Text.AreEquals(command, _p__write, "False"))
     {
       // Read before the count check. When the line holds only "Write", this gives an empty value,
       // which matches none of the sub-commands.
-      Microsoft.SmallVisualBasic.Library.Primitive subCommand = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)2d), (Microsoft.SmallVisualBasic.Library.Primitive)3d);
-      if (tokenCount == (Microsoft.SmallVisualBasic.Library.Primitive)1d)
+      Primitive subCommand = Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 2), 3);
+      if (tokenCount == 1)
       {
-        ReportError(_p__nomsg + " '" + _p__write + "'", _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
+        ReportError(_p__nomsg + " '" + _p__write + "'", _p_lineindex, 1);
       }
-      else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(subCommand, _p__line, "False"))
+      else if (Text.AreEquals(subCommand, _p__line, "False"))
       {
-        Microsoft.SmallVisualBasic.Library.Primitive text;
+        Primitive text;
         // "Write Line" with nothing after it prints an empty line.
-        if (tokenCount == (Microsoft.SmallVisualBasic.Library.Primitive)2d)
+        if (tokenCount == 2)
         {
           text = "";
         }
         else
         {
-          Microsoft.SmallVisualBasic.Library.Primitive result;
-          Microsoft.SmallVisualBasic.Library.Primitive errorIndex;
-          result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)3d);
-          text = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
-          errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
+          Primitive result;
+          Primitive errorIndex;
+          result = EvaluateExpression(3);
+          text = Primitive.GetArrayValue(result, 1);
+          errorIndex = Primitive.GetArrayValue(result, 2);
           if (errorIndex <= tokenCount)
           {
-            ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
+            ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, errorIndex), 3) + "' " + _p__unexpected, _p_lineindex, errorIndex);
             return;
           }
         }
         // The window can be closed while the expression is being evaluated, so this is checked
         // again just before output.
-        if (Microsoft.SmallVisualBasic.Library.TextWindow.IsClosed)
+        if (TextWindow.IsClosed)
         {
           return;
         }
         // Boolean results are shown as the language's own words for true and false.
-        Microsoft.SmallVisualBasic.Library.TextWindow.WriteLine(FixBool(text));
+        TextWindow.WriteLine(FixBool(text));
       }
       else
       {
         // Any second word other than Line is treated as the start of an expression, and the text
         // is written without a newline.
-        Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)2d);
-        Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
+        Primitive result = EvaluateExpression(2);
+        Primitive errorIndex = Primitive.GetArrayValue(result, 2);
         if (errorIndex <= tokenCount)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, errorIndex), 3) + "' " + _p__unexpected, _p_lineindex, errorIndex);
           return;
         }
-        if (Microsoft.SmallVisualBasic.Library.TextWindow.IsClosed)
+        if (TextWindow.IsClosed)
         {
           return;
         }
-        Microsoft.SmallVisualBasic.Library.TextWindow.Write(FixBool(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d)));
+        TextWindow.Write(FixBool(Primitive.GetArrayValue(result, 1)));
       }
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__for, "False"))
+    else if (Text.AreEquals(command, _p__for, "False"))
     {
       ProcessForLoopHeader();
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__next, "False"))
+    else if (Text.AreEquals(command, _p__next, "False"))
     {
       ProcessForLoopNext();
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__while, "False"))
+    else if (Text.AreEquals(command, _p__while, "False"))
     {
       ProcessWhileLoopHeader();
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__wend, "False"))
+    else if (Text.AreEquals(command, _p__wend, "False"))
     {
       ProcessWhileLoopEnd();
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__if, "False"))
+    else if (Text.AreEquals(command, _p__if, "False"))
     {
       ProcessIfBlock();
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__exitloop, "False"))
+    else if (Text.AreEquals(command, _p__exitloop, "False"))
     {
       ProcessExitLoop(_p_lineindex);
     }
-    else if ((Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__elseif, "False") || Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__else, "False")) || Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__endif, "False"))
+    else if ((Text.AreEquals(command, _p__elseif, "False") || Text.AreEquals(command, _p__else, "False")) || Text.AreEquals(command, _p__endif, "False"))
     {
       return;
     }
-    else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(command, _p__sound, "False"))
+    else if (Text.AreEquals(command, _p__sound, "False"))
     {
-      Microsoft.SmallVisualBasic.Library.Primitive subCommand = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)2d), (Microsoft.SmallVisualBasic.Library.Primitive)3d);
-      if (tokenCount == (Microsoft.SmallVisualBasic.Library.Primitive)1d)
+      Primitive subCommand = Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 2), 3);
+      if (tokenCount == 1)
       {
-        ReportError(_p__nosound, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
+        ReportError(_p__nosound, _p_lineindex, 1);
       }
-      else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(subCommand, _p__beep, "False"))
+      else if (Text.AreEquals(subCommand, _p__beep, "False"))
       {
         // Named sounds take no argument. The first extra word, token 3, is reported.
-        if (tokenCount > (Microsoft.SmallVisualBasic.Library.Primitive)2d)
+        if (tokenCount > 2)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)3d), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)3d);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 3), 3) + "' " + _p__unexpected, _p_lineindex, 3);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Sound.PlayBeep();
+        Sound.PlayBeep();
       }
-      else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(subCommand, _p__bell, "False"))
+      else if (Text.AreEquals(subCommand, _p__bell, "False"))
       {
-        if (tokenCount > (Microsoft.SmallVisualBasic.Library.Primitive)2d)
+        if (tokenCount > 2)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)3d), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)3d);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 3), 3) + "' " + _p__unexpected, _p_lineindex, 3);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Sound.PlayBellRing();
+        Sound.PlayBellRing();
       }
-      else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(subCommand, _p__ding, "False"))
+      else if (Text.AreEquals(subCommand, _p__ding, "False"))
       {
-        if (tokenCount > (Microsoft.SmallVisualBasic.Library.Primitive)2d)
+        if (tokenCount > 2)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)3d), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)3d);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 3), 3) + "' " + _p__unexpected, _p_lineindex, 3);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Sound.PlayDing();
+        Sound.PlayDing();
       }
-      else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(subCommand, _p__click, "False"))
+      else if (Text.AreEquals(subCommand, _p__click, "False"))
       {
-        if (tokenCount > (Microsoft.SmallVisualBasic.Library.Primitive)2d)
+        if (tokenCount > 2)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)3d), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)3d);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 3), 3) + "' " + _p__unexpected, _p_lineindex, 3);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Sound.PlayClick();
+        Sound.PlayClick();
       }
-      else if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(subCommand, _p__chime, "False"))
+      else if (Text.AreEquals(subCommand, _p__chime, "False"))
       {
-        if (tokenCount > (Microsoft.SmallVisualBasic.Library.Primitive)2d)
+        if (tokenCount > 2)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)3d), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)3d);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 3), 3) + "' " + _p__unexpected, _p_lineindex, 3);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Sound.PlayChime();
+        Sound.PlayChime();
       }
       else
       {
         // A word that is not a known sound name is evaluated as an expression and passed to
         // Sound.Play.
-        Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)2d);
-        Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
+        Primitive result = EvaluateExpression(2);
+        Primitive errorIndex = Primitive.GetArrayValue(result, 2);
         if (errorIndex <= tokenCount)
         {
-          ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
+          ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, errorIndex), 3) + "' " + _p__unexpected, _p_lineindex, errorIndex);
           return;
         }
-        Microsoft.SmallVisualBasic.Library.Sound.Play(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d));
+        Sound.Play(Primitive.GetArrayValue(result, 1));
       }
     }
-    else if (((tokenCount >= (Microsoft.SmallVisualBasic.Library.Primitive)3d) && Microsoft.SmallVisualBasic.Library.Text.AreEquals(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, (Microsoft.SmallVisualBasic.Library.Primitive)2d), (Microsoft.SmallVisualBasic.Library.Primitive)3d), "=", "True")))
+    else if (((tokenCount >= 3) && Text.AreEquals(Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, 2), 3), "=", "True")))
     {
       // IsValidVarName reports its own error, so this branch only stops.
-      if (IsValidVarName(command, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)1d) == "False")
+      if (IsValidVarName(command, _p_lineindex, 1) == "False")
       {
         return;
       }
-      Microsoft.SmallVisualBasic.Library.Primitive result = EvaluateExpression((Microsoft.SmallVisualBasic.Library.Primitive)3d);
-      Microsoft.SmallVisualBasic.Library.Primitive errorIndex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
+      Primitive result = EvaluateExpression(3);
+      Primitive errorIndex = Primitive.GetArrayValue(result, 2);
       if (errorIndex <= tokenCount)
       {
-        ReportError("'" + Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(_p_tokens, errorIndex), (Microsoft.SmallVisualBasic.Library.Primitive)3d) + "' " + _p__unexpected, _p_lineindex, errorIndex);
+        ReportError("'" + Primitive.GetArrayValue(Primitive.GetArrayValue(_p_tokens, errorIndex), 3) + "' " + _p__unexpected, _p_lineindex, errorIndex);
         return;
       }
       // Variables are keyed by the first word as typed. Keyword matching ignores case.
-      _p_vars = Microsoft.SmallVisualBasic.Library.Primitive.SetArrayValue(Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(result, (Microsoft.SmallVisualBasic.Library.Primitive)1d), _p_vars, command);
+      _p_vars = Primitive.SetArrayValue(Primitive.GetArrayValue(result, 1), _p_vars, command);
     }
     else
     {
-      ReportError("'" + command + "' " + _p__unknowncommand, _p_lineindex, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
+      ReportError("'" + command + "' " + _p__unknowncommand, _p_lineindex, 1);
     }
   }
   /// <summary>
   /// Replaces every "True" and "False" inside the text, including those inside longer words.
   /// </summary>
-  [Microsoft.SmallVisualBasic.WinForms.ReturnValueTypeAttribute(Microsoft.SmallVisualBasic.VariableType.String)]
-  public static Microsoft.SmallVisualBasic.Library.Primitive FixBool(Microsoft.SmallVisualBasic.Library.Primitive strValue)
+  [ReturnValueType(VariableType.String)]
+  public static Primitive FixBool(Primitive strValue)
   {
-    Microsoft.SmallVisualBasic.Library.Primitive text = strValue;
-    text = Microsoft.SmallVisualBasic.WinForms.TextEx.Replace(text, (Microsoft.SmallVisualBasic.Library.Primitive)"True", _p__true);
-    return Microsoft.SmallVisualBasic.WinForms.TextEx.Replace(text, (Microsoft.SmallVisualBasic.Library.Primitive)"False", _p__false);
+    Primitive text = TextEx.Replace(strValue, "True", _p__true);
+    return TextEx.Replace(text, "False", _p__false);
   }
   /// <summary>
   /// Leaves the innermost open loop, For or While, whichever began on the later line. Each While
@@ -245,23 +247,22 @@ public sealed partial class Global
   /// at indexes 4 and 5. An empty stack counts as start line 0, so with both stacks empty neither
   /// branch jumps and a "no loop" error is reported.
   /// </summary>
-  public static void ProcessExitLoop(Microsoft.SmallVisualBasic.Library.Primitive line)
+  public static void ProcessExitLoop(Primitive line)
   {
-    Microsoft.SmallVisualBasic.Library.Primitive lineNumber = line;
-    Microsoft.SmallVisualBasic.Library.Primitive whileInfo = default(Microsoft.SmallVisualBasic.Library.Primitive), whileStartLine, forInfo = default(Microsoft.SmallVisualBasic.Library.Primitive), forStartLine;
-    if (Microsoft.SmallVisualBasic.Library.Stack.GetCount(_p_whilestack) > (Microsoft.SmallVisualBasic.Library.Primitive)0d)
+    Primitive whileInfo = default(Primitive), whileStartLine, forInfo = default(Primitive), forStartLine;
+    if (Stack.GetCount(_p_whilestack) > 0)
     {
-      whileInfo = Microsoft.SmallVisualBasic.Library.Stack.PeekValue(_p_whilestack);
-      whileStartLine = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(whileInfo, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
+      whileInfo = Stack.PeekValue(_p_whilestack);
+      whileStartLine = Primitive.GetArrayValue(whileInfo, 1);
     } else {
-      whileStartLine = (Microsoft.SmallVisualBasic.Library.Primitive)0d;
+      whileStartLine = 0;
     }
-    if (Microsoft.SmallVisualBasic.Library.Stack.GetCount(_p_forstack) > (Microsoft.SmallVisualBasic.Library.Primitive)0d)
+    if (Stack.GetCount(_p_forstack) > 0)
     {
-      forInfo = Microsoft.SmallVisualBasic.Library.Stack.PeekValue(_p_forstack);
-      forStartLine = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(forInfo, (Microsoft.SmallVisualBasic.Library.Primitive)4d);
+      forInfo = Stack.PeekValue(_p_forstack);
+      forStartLine = Primitive.GetArrayValue(forInfo, 4);
     } else {
-      forStartLine = (Microsoft.SmallVisualBasic.Library.Primitive)0d;
+      forStartLine = 0;
     }
     // The larger start line is the loop nested deeper. For example, a While opened on line 7
     // inside a For opened on line 3 gives 7 > 3, so the While is left. On a tie the For branch is
@@ -270,23 +271,23 @@ public sealed partial class Global
     {
       // Jumping to the stored end line and popping the entry makes the loop's closing statement
       // never run for this pass, so that loop's stack entry is removed here instead.
-      _p_lineindex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(whileInfo, (Microsoft.SmallVisualBasic.Library.Primitive)2d);
-      Microsoft.SmallVisualBasic.Library.Stack.PopValue(_p_whilestack);
+      _p_lineindex = Primitive.GetArrayValue(whileInfo, 2);
+      Stack.PopValue(_p_whilestack);
     }
     else
     {
       // A start line of 0 can only come from an empty stack, so this test means a For loop is
       // actually open.
-      if (forStartLine > (Microsoft.SmallVisualBasic.Library.Primitive)0d)
+      if (forStartLine > 0)
       {
-        _p_lineindex = Microsoft.SmallVisualBasic.Library.Primitive.GetArrayValue(forInfo, (Microsoft.SmallVisualBasic.Library.Primitive)5d);
-        Microsoft.SmallVisualBasic.Library.Stack.PopValue(_p_forstack);
+        _p_lineindex = Primitive.GetArrayValue(forInfo, 5);
+        Stack.PopValue(_p_forstack);
       }
       else
       {
         // The error points at the Exit Loop line itself, because the line index has not been
         // moved.
-        ReportError(_p__noloop, lineNumber, (Microsoft.SmallVisualBasic.Library.Primitive)1d);
+        ReportError(_p__noloop, line, 1);
       }
     }
   }
