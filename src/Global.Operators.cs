@@ -16,13 +16,13 @@ public sealed partial class Global
         Primitive NewPos = AddResults[2];
         if ((NewPos <= ArrayEx.GetCount(_p_tokens)))
         {
-            Primitive j = _p_tokens[NewPos][3];
-            if ((NewPos != "") && (Text.AreEquals(j, "<", "True") || Text.AreEquals(j, ">", "True") || Text.AreEquals(j, "=", "True")))
+            Primitive op = _p_tokens[NewPos][3];
+            if ((NewPos != "") && (Text.AreEquals(op, "<", "True") || Text.AreEquals(op, ">", "True") || Text.AreEquals(op, "=", "True")))
             {
                 // Peeks at the token after the operator so that the two-token forms "<=", "<>" and
                 // ">=" are consumed as one operator.
-                Primitive j1 = _p_tokens[NewPos + 1][3];
-                if ((Text.AreEquals(j1, "=", "True") || Text.AreEquals(j1, ">", "True")))
+                Primitive nextOp = _p_tokens[NewPos + 1][3];
+                if ((Text.AreEquals(nextOp, "=", "True") || Text.AreEquals(nextOp, ">", "True")))
                 {
                     NewPos += 2;
                 }
@@ -33,15 +33,15 @@ public sealed partial class Global
                 Primitive Results = ParseAddExpr(NewPos);
                 Primitive Right = Results[1];
                 NewPos = Results[2];
-                if ((j == "<"))
+                if ((op == "<"))
                 {
-                    if (Text.AreEquals(j1, "=", "True"))
+                    if (Text.AreEquals(nextOp, "=", "True"))
                     {
                         left = (left <= Right);
                     }
                     else
                     {
-                        if (Text.AreEquals(j1, ">", "True"))
+                        if (Text.AreEquals(nextOp, ">", "True"))
                         {
                             // "<>" is the not-equal operator.
                             left = (left != Right);
@@ -54,9 +54,9 @@ public sealed partial class Global
                 }
                 else
                 {
-                    if ((j == ">"))
+                    if ((op == ">"))
                     {
-                        if (Text.AreEquals(j1, "=", "True"))
+                        if (Text.AreEquals(nextOp, "=", "True"))
                         {
                             left = (left >= Right);
                         }
@@ -88,15 +88,15 @@ public sealed partial class Global
         Primitive Results2 = ParseTerm(pos);
         Primitive left = Results2[1];
         Primitive NewPos = Results2[2];
-        Primitive j = _p_tokens[NewPos][3];
+        Primitive op = _p_tokens[NewPos][3];
         Primitive Count = ArrayEx.GetCount(_p_tokens);
     // Stops at the first token that is not "+" or "-" and leaves it for the caller.
-    while ((NewPos <= Count) && (Text.AreEquals(j, "+", "True") || Text.AreEquals(j, "-", "True")))
+    while ((NewPos <= Count) && (Text.AreEquals(op, "+", "True") || Text.AreEquals(op, "-", "True")))
     {
         NewPos += 1;
         Primitive Results = ParseTerm(NewPos);
         Primitive Right = Results[1];
-        if ((j == "+"))
+        if ((op == "+"))
         {
             left = (left + Right);
         }
@@ -105,7 +105,7 @@ public sealed partial class Global
             left = (left - Right);
         }
         NewPos = Results[2];
-        j = _p_tokens[NewPos][3];
+        op = _p_tokens[NewPos][3];
     }
         Primitive newres = "";
         newres["1"] = left;
@@ -120,31 +120,31 @@ public sealed partial class Global
         Primitive Newpos = Results[2];
         // The token is trimmed so that surrounding spaces do not hide the comment symbol or an
         // operator.
-        Primitive j = Text.Trim(_p_tokens[Newpos][3]);
+        Primitive op = Text.Trim(_p_tokens[Newpos][3]);
         Primitive Count = ArrayEx.GetCount(_p_tokens);
         // A comment ends the expression. The position is returned as is, so the comment token is
         // not consumed.
-        if (j[1] == _p__commentsymbol)
+        if (op[1] == _p__commentsymbol)
         {
             Primitive newres = "";
             newres["1"] = Left;
             Array.AddNextItem(newres,Newpos);
             return newres;
         }
-        if ((j != ""))
+        if ((op != ""))
         {
             // A token that is neither an operator nor a keyword is reported as unexpected, and
             // parsing stops with the left value.
-            if (((ArrayEx.ContainsValue(_p_operators, j) == "False") && (GetBasicWordIndex(j) == 0)))
+            if (((ArrayEx.ContainsValue(_p_operators, op) == "False") && (GetBasicWordIndex(op) == 0)))
             {
-            ReportError("'" + j + "' " + _p__unexpected, _p_lineindex, Newpos);
+            ReportError("'" + op + "' " + _p__unexpected, _p_lineindex, Newpos);
                 Primitive newres = "";
                 newres["1"] = Left;
                 Array.AddNextItem(newres,Newpos);
                 return newres;
             }
             // An operator other than ")" as the last token has nothing to its right.
-            if (((Newpos == Count) && (Text.AreEquals(j, ")", "True") == "False")))
+            if (((Newpos == Count) && (Text.AreEquals(op, ")", "True") == "False")))
             {
                 ReportError(_p__norightoperand, _p_lineindex, Newpos);
         {
@@ -156,14 +156,14 @@ public sealed partial class Global
             }
         }
     // Powers fold left to right, so 2 ^ 3 ^ 2 gives (2 ^ 3) ^ 2 = 64.
-    while ((Newpos <= Count) && Text.AreEquals(j, "^", "True"))
+    while ((Newpos <= Count) && Text.AreEquals(op, "^", "True"))
     {
         Newpos += 1;
         Primitive Results2 = ParseFactor(Newpos);
         Primitive Right = Results2[1];
         Left = Math.Power(Left, Right);
         Newpos = Results2[2];
-        j = Text.Trim(_p_tokens[Newpos][3]);
+        op = Text.Trim(_p_tokens[Newpos][3]);
     }
         Primitive powerRes = "";
         powerRes["1"] = Left;
@@ -179,24 +179,24 @@ public sealed partial class Global
         Primitive Results = ParsePower(pos);
         Primitive left = Results[1];
         Primitive NewPos = Results[2];
-        Primitive j = Text.Trim(_p_tokens[NewPos][3]);
+        Primitive op = Text.Trim(_p_tokens[NewPos][3]);
         Primitive Count = ArrayEx.GetCount(_p_tokens);
-    while ((NewPos <= Count) && (Text.AreEquals(j, "*", "True") || ((Text.AreEquals(j, "/", "True") || ((Text.AreEquals(j, _p__integraldivision, "True") || (Text.AreEquals(j, "%", "True") || Text.AreEquals(j, "^", "True"))))))))
+    while ((NewPos <= Count) && (Text.AreEquals(op, "*", "True") || ((Text.AreEquals(op, "/", "True") || ((Text.AreEquals(op, _p__integraldivision, "True") || (Text.AreEquals(op, "%", "True") || Text.AreEquals(op, "^", "True"))))))))
     {
         NewPos += 1;
         Primitive Results2 = ParsePower(NewPos);
         Primitive Right = Results2[1];
         // Integral division truncates toward zero, so -7 divided this way by 2 gives -3.5, which
         // becomes -3.
-        if ((j == "*"))
+        if ((op == "*"))
         {
             left = (left * Right);
         }
-        else if ((j == "/"))
+        else if ((op == "/"))
         {
             left = (left / Right);
         }
-        else if ((j == _p__integraldivision))left = (Math.Truncate(left / Right));
+        else if ((op == _p__integraldivision))left = (Math.Truncate(left / Right));
         else
         {
             left = (left % Right);
@@ -204,7 +204,7 @@ public sealed partial class Global
         // The position is taken from the right operand's result, because that operand may span
         // several tokens.
         NewPos = Results2[2];
-        j = _p_tokens[NewPos][3];
+        op = _p_tokens[NewPos][3];
     }
         Primitive newres = "";
         newres["1"] = left;
