@@ -280,10 +280,9 @@ public sealed partial class Global
   public static Primitive GetBasicWordIndex(Primitive word)
   {
     Primitive functionReturnValue = (Primitive)0;
-    Primitive forWord = word;
     // Matching ignores case, and the 1-based index of the first matching entry is returned; 0
     // means not a keyword.
-    forWord = Text.ToLower(forWord);
+    Primitive forWord = Text.ToLower(word);
     Primitive wordLen = Text.GetLength(forWord);
     Primitive numberOfBasicWords = Text.ToNumber(ArrayEx.GetCount(_p_basicwords));
     Primitive stepCount = (Primitive)1;

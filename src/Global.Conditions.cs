@@ -1,3 +1,4 @@
+using Microsoft.SmallVisualBasic;
 using Microsoft.SmallVisualBasic.Library;
 using Microsoft.SmallVisualBasic.WinForms;
 
@@ -10,7 +11,7 @@ public sealed partial class Global
     /// </summary>
     public static void ProcessIfBlock()
     {
-        var tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
+        var tokenCount = ArrayEx.GetCount(Global._p_tokens);
         // The search starts on the line after the If, so the If itself does not count as a nested
         // opener. A result of 0 means no matching EndIf was found.
         var endIfLine = FindClosingToken(Global._p__if, Global._p__endif, Global._p_lineindex + (Primitive)1);
@@ -26,7 +27,7 @@ public sealed partial class Global
             var errorPos = Primitive.GetArrayValue(result, (Primitive)2);
             // A stop position not past the token count means tokens were left over after the
             // condition. The first leftover token is reported as unexpected.
-            if (Primitive.ConvertToBoolean(errorPos <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens)))
+            if (Primitive.ConvertToBoolean(errorPos <= ArrayEx.GetCount(Global._p_tokens)))
             {
                 ReportError(Primitive.op_Concatenate(Primitive.op_Concatenate(Primitive.op_Concatenate((Primitive)"'", Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, errorPos), (Primitive)3)), (Primitive)"' "), Global._p__unexpected), Global._p_lineindex, errorPos);
             }
@@ -34,7 +35,7 @@ public sealed partial class Global
             {
                 Global._p_lineindex += (Primitive)1;
 
-                while (Primitive.ConvertToBoolean(Global._p_lineindex <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_statements)))
+                while (Primitive.ConvertToBoolean(Global._p_lineindex <= ArrayEx.GetCount(Global._p_statements)))
                 {
                     // Re-tokenizing replaces _p_tokens with the tokens of this body line, so the
                     // If line's tokens are no longer available after this call.
@@ -44,7 +45,7 @@ public sealed partial class Global
                         Global._p__commentsymbol,
                         "True"
                     );
-                    tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
+                    tokenCount = ArrayEx.GetCount(Global._p_tokens);
 
                     if (Primitive.ConvertToBoolean(tokenCount > (Primitive)0))
                     {
@@ -103,7 +104,7 @@ public sealed partial class Global
                     result = EvaluateExpression((Primitive)2);
                     errorPos = Primitive.GetArrayValue(result, (Primitive)2);
 
-                    if (Primitive.ConvertToBoolean(errorPos <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens)))
+                    if (Primitive.ConvertToBoolean(errorPos <= ArrayEx.GetCount(Global._p_tokens)))
                     {
                         ReportError(Primitive.op_Concatenate(Primitive.op_Concatenate(Primitive.op_Concatenate((Primitive)"'", Primitive.GetArrayValue(Primitive.GetArrayValue(Global._p_tokens, errorPos), (Primitive)3)), (Primitive)"' "), Global._p__unexpected), Global._p_lineindex, errorPos);
                         return;
@@ -113,7 +114,7 @@ public sealed partial class Global
                     {
                         Global._p_lineindex += (Primitive)1;
 
-                        while (Primitive.ConvertToBoolean(Global._p_lineindex <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_statements)))
+                        while (Primitive.ConvertToBoolean(Global._p_lineindex <= ArrayEx.GetCount(Global._p_statements)))
                         {
                             Tokenize(
                                 Primitive.GetArrayValue(Global._p_statements, Global._p_lineindex),
@@ -121,7 +122,7 @@ public sealed partial class Global
                                 Global._p__commentsymbol,
                                 "True"
                             );
-                            tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
+                            tokenCount = ArrayEx.GetCount(Global._p_tokens);
 
                             if (Primitive.ConvertToBoolean(tokenCount > (Primitive)0))
                             {
@@ -161,7 +162,7 @@ public sealed partial class Global
                 {
                     Global._p_lineindex += (Primitive)1;
 
-                    while (Primitive.ConvertToBoolean(Global._p_lineindex <= Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_statements)))
+                    while (Primitive.ConvertToBoolean(Global._p_lineindex <= ArrayEx.GetCount(Global._p_statements)))
                     {
                         Tokenize(
                             Primitive.GetArrayValue(Global._p_statements, Global._p_lineindex),
@@ -169,7 +170,7 @@ public sealed partial class Global
                             Global._p__commentsymbol,
                             "True"
                         );
-                        tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
+                        tokenCount = ArrayEx.GetCount(Global._p_tokens);
 
                         if (Primitive.ConvertToBoolean(tokenCount > (Primitive)0))
                         {
@@ -202,12 +203,12 @@ public sealed partial class Global
     /// block kinds are skipped whole by recursion, so their closers cannot be mistaken for this
     /// one.
     /// </summary>
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Double)]
+    [ReturnValueType(VariableType.Double)]
     public static Primitive FindClosingToken(Primitive openToken, Primitive closeToken, Primitive startLine)
     {
         var depth = (Primitive)0;
         var lineCount = Text.ToNumber(
-            Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_statements)
+            ArrayEx.GetCount(Global._p_statements)
         );
 
         var step =
@@ -326,12 +327,12 @@ public sealed partial class Global
     /// EndIf. Returns 0 if the statements run out first. Branch words that belong to nested Ifs are
     /// ignored because they only match while depth is 0.
     /// </summary>
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Double)]
+    [ReturnValueType(VariableType.Double)]
     public static Primitive FindNextIfBranch(Primitive startLine)
     {
         var depth = (Primitive)0;
         var lineCount = Text.ToNumber(
-            Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_statements)
+            ArrayEx.GetCount(Global._p_statements)
         );
 
         var step =
@@ -387,7 +388,7 @@ public sealed partial class Global
     /// after it must not be a letter, a digit or "_". For example, "if(x" matches If, but "iffy"
     /// does not, and "ElseIf" does not match Else.
     /// </summary>
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Boolean)]
+    [ReturnValueType(VariableType.Boolean)]
     public static Primitive StartsWithToken(Primitive statement, Primitive token)
     {
         var lowerStatement = Text.ToLower(statement);
@@ -421,7 +422,7 @@ public sealed partial class Global
     /// position after it. If the stop position holds a comment, that position is skipped. For
     /// example, a stop at 5 becomes 6, so a trailing comment is not reported as unexpected.
     /// </summary>
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Array)]
+    [ReturnValueType(VariableType.Array)]
     public static Primitive EvaluateExpression(Primitive start)
     {
         var parsed = Global.ParseExpression(start);
@@ -443,25 +444,24 @@ public sealed partial class Global
         }
     }
 
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Array)]
+    [ReturnValueType(VariableType.Array)]
     public static Primitive ParseExpression(Primitive pos)
     {
-        var result = Global.ParseOr(pos);
-        return result;
+        return Global.ParseOr(pos);
     }
 
     /// <summary>
     /// Or binds looser than And because each operand is a full ParseAnd. Chains combine from left
     /// to right, and every operand is evaluated; there is no short-circuiting.
     /// </summary>
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Array)]
+    [ReturnValueType(VariableType.Array)]
     public static Primitive ParseOr(Primitive pos)
     {
         var position = pos;
         var left = Global.ParseAnd(position);
         var value = Primitive.GetArrayValue(left, (Primitive)1);
         position = Primitive.GetArrayValue(left, (Primitive)2);
-        var tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
+        var tokenCount = ArrayEx.GetCount(Global._p_tokens);
         Primitive right;
 
         // The bounds check comes first so that a position past the last token ends the loop.
@@ -491,14 +491,14 @@ public sealed partial class Global
     /// Each operand is one comparison. And chains combine from left to right, and every operand is
     /// evaluated.
     /// </summary>
-    [ReturnValueType(Microsoft.SmallVisualBasic.VariableType.Array)]
+    [ReturnValueType(VariableType.Array)]
     public static Primitive ParseAnd(Primitive pos)
     {
         var position = pos;
         var left = Global.ParseComparison(position);
         var value = Primitive.GetArrayValue(left, (Primitive)1);
         position = Primitive.GetArrayValue(left, (Primitive)2);
-        var tokenCount = Microsoft.SmallVisualBasic.WinForms.ArrayEx.GetCount(Global._p_tokens);
+        var tokenCount = ArrayEx.GetCount(Global._p_tokens);
         Primitive right;
 
         while (Primitive.ConvertToBoolean(Primitive.op_And(

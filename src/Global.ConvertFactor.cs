@@ -3,21 +3,21 @@ using Microsoft.SmallVisualBasic.Library;
 using Microsoft.SmallVisualBasic.WinForms;
 public sealed partial class Global
 {
-	[Microsoft.SmallVisualBasic.WinForms.ReturnValueType(VariableType.Array)]
+	[ReturnValueType(VariableType.Array)]
 	public static Primitive ConvertTerm(Primitive pos)
 	{
 		Primitive _l_position = pos;
 		Primitive _l_result = ConvertPower(_l_position);
 		Primitive _l_tmp = _l_result[1];
 		_l_position = _l_result[2];
-		Primitive _l_op = Microsoft.SmallVisualBasic.Library.Text.Trim(_p_tokens[_l_position][3]);
+		Primitive _l_op = Text.Trim(_p_tokens[_l_position][3]);
 		Primitive _l_count = ArrayEx.GetCount(_p_tokens);
 		for (;;)
 		{
 			// The loop folds operators left to right, so "a * b / c" becomes " a * b / c", with
 			// each earlier result as the left operand. It stops at the end of the tokens or at any
 			// other operator.
-			if (!(_l_position <= _l_count && (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_op, "*", "True") || Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_op, "/", "True") || Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_op, _p_orgtokes[_p__enintegraldivision], "True") || Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_op, "%", "True") || Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_op, "^", "True"))))
+			if (!(_l_position <= _l_count && (Text.AreEquals(_l_op, "*", "True") || Text.AreEquals(_l_op, "/", "True") || Text.AreEquals(_l_op, _p_orgtokes[_p__enintegraldivision], "True") || Text.AreEquals(_l_op, "%", "True") || Text.AreEquals(_l_op, "^", "True"))))
 			{
 				break;
 			}
@@ -65,36 +65,35 @@ public sealed partial class Global
 		Array.AddNextItem(_l_result_R, _l_position);
 		return _l_result_R;
 	}
-	[Microsoft.SmallVisualBasic.WinForms.ReturnValueType(VariableType.Array)]
+	[ReturnValueType(VariableType.Array)]
 	public static Primitive ConvertFactor(Primitive pos)
 	{
 		Primitive _l_position = pos;
-		Primitive _l_token = Microsoft.SmallVisualBasic.Library.Text.Trim(_p_tokens[_l_position][3]);
+		Primitive _l_token = Text.Trim(_p_tokens[_l_position][3]);
 		Primitive _l_count = ArrayEx.GetCount(_p_tokens);
-		if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_token, _p_orgtokes[_p__entrue], "False"))
+		if (Text.AreEquals(_l_token, _p_orgtokes[_p__entrue], "False"))
 		{
 			Primitive _l_result_R1 = "";
 			_l_result_R1[1] = _p_desttokes[_p__entrue];
 			Array.AddNextItem(_l_result_R1, _l_position + 1);
 			return _l_result_R1;
 		}
-		if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_token, _p_orgtokes[_p__enfalse], "False"))
+		if (Text.AreEquals(_l_token, _p_orgtokes[_p__enfalse], "False"))
 		{
 			Primitive _l_result_R2 = "";
 			_l_result_R2[1] = _p_desttokes[_p__enfalse];
 			Array.AddNextItem(_l_result_R2, _l_position + 1);
 			return _l_result_R2;
 		}
-		if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_token, "(", "True"))
+		if (Text.AreEquals(_l_token, "(", "True"))
 		{
-			Primitive _l_t = _l_position;
 			_l_position += 1;
 			Primitive _l_result = ConvertExpression(_l_position);
 			_l_token = "(" + _l_result[1] + ")";
 			_l_position = _l_result[2];
 			// The closing ")" is consumed only when present. The output is parenthesised either
 			// way.
-			if (_l_position <= _l_count && Microsoft.SmallVisualBasic.Library.Text.AreEquals(_p_tokens[_l_position][3], ")", "True"))
+			if (_l_position <= _l_count && Text.AreEquals(_p_tokens[_l_position][3], ")", "True"))
 			{
 				_l_position += 1;
 			}
@@ -103,7 +102,7 @@ public sealed partial class Global
 			Array.AddNextItem(_l_result_R3, _l_position);
 			return _l_result_R3;
 		}
-		if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_token, _p_orgtokes[_p__enrandom], "False"))
+		if (Text.AreEquals(_l_token, _p_orgtokes[_p__enrandom], "False"))
 		{
 			if (_p_converttoensahla)
 			{
@@ -119,13 +118,13 @@ public sealed partial class Global
 		}
 		// A read keyword consumes its following text or number keyword as well, so the next
 		// position is two past the read keyword.
-		if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_token, _p_orgtokes[_p__enread], "False"))
+		if (Text.AreEquals(_l_token, _p_orgtokes[_p__enread], "False"))
 		{
 			_l_position += 1;
 			if (_l_position <= _l_count)
 			{
 				Primitive _l_xtoken = _p_tokens[_l_position][3];
-				if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_xtoken, _p_orgtokes[_p__entext], "False"))
+				if (Text.AreEquals(_l_xtoken, _p_orgtokes[_p__entext], "False"))
 				{
 					if (_p_converttoensahla)
 					{
@@ -139,7 +138,7 @@ public sealed partial class Global
 					Array.AddNextItem(_l_result_R7, _l_position + 1);
 					return _l_result_R7;
 				}
-				if (Microsoft.SmallVisualBasic.Library.Text.AreEquals(_l_xtoken, _p_orgtokes[_p__ennumber], "False"))
+				if (Text.AreEquals(_l_xtoken, _p_orgtokes[_p__ennumber], "False"))
 				{
 					if (_p_converttoensahla)
 					{
@@ -164,7 +163,7 @@ public sealed partial class Global
 			}
 		}
 		// Numbers and quoted strings are copied unchanged.
-		if (Microsoft.SmallVisualBasic.Library.Text.IsNumeric(_l_token) || Microsoft.SmallVisualBasic.Library.Text.StartsWith(_l_token, "\"") && Microsoft.SmallVisualBasic.Library.Text.EndsWith(_l_token, "\""))
+		if (Text.IsNumeric(_l_token) || Text.StartsWith(_l_token, "\"") && Text.EndsWith(_l_token, "\""))
 		{
 			Primitive _l_result_R11 = "";
 			_l_result_R11[1] = _l_token;
@@ -185,11 +184,10 @@ public sealed partial class Global
 		Array.AddNextItem(_l_result_R13, _l_position + 1);
 		return _l_result_R13;
 	}
-	[Microsoft.SmallVisualBasic.WinForms.ReturnValueType(VariableType.String)]
+	[ReturnValueType(VariableType.String)]
 	public static Primitive ConvertVarName(Primitive varName)
 	{
-		Primitive _l_engname = varName;
-		return _l_engname;
+		return varName;
 	}
 	static Global()
 	{

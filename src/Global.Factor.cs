@@ -77,18 +77,16 @@ public sealed partial class Global
         var s = _p_tokens[i][3];
         if (Text.AreEquals(s, _p__text, "False"))
         {
-          var v = TextWindow.Read();
           Primitive node4 = "";
-          node4[1] = v;
+          node4[1] = TextWindow.Read();
           Array.AddNextItem(node4, i + 1);
           return node4;
         }
         else if (Text.AreEquals(s, _p__number, "False"))
         {
-          var v1 = TextWindow.ReadNumber();
           i += 1;
           Primitive node5 = "";
-          node5[1] = v1;
+          node5[1] = TextWindow.ReadNumber();
           Array.AddNextItem(node5, i);
           return node5;
         }
@@ -136,9 +134,6 @@ public sealed partial class Global
 
   public static void ReportError(Primitive msg, Primitive line, Primitive tokenIndex)
   {
-    var message = msg;
-    var lineNumber = line;
-    var index = tokenIndex;
     // Only the first error of a run is reported.
     if (_p_terminated)
     {
@@ -146,9 +141,9 @@ public sealed partial class Global
     }
     _p_terminated = "True";
     var text = TextBox.GetText(_p_editortextbox);
-    var token = _p_tokens[index];
+    var token = _p_tokens[tokenIndex];
     Primitive offset = 0;
-    var lastLine = Text.ToNumber(lineNumber - 1);
+    var lastLine = Text.ToNumber(line - 1);
     var step = Text.ToNumber(1);
     var lineNo = Text.ToNumber(1);
     while (lineNo <= lastLine)
@@ -164,13 +159,13 @@ public sealed partial class Global
     {
       Primitive node = "";
       node[1] = _p__errorattoken;
-      Array.AddNextItem(node, index);
+      Array.AddNextItem(node, tokenIndex);
       Array.AddNextItem(node, " ");
       Array.AddNextItem(node, _p__erroratline);
-      Array.AddNextItem(node, lineNumber);
+      Array.AddNextItem(node, line);
       Array.AddNextItem(node, ":");
       Array.AddNextItem(node, Chars.CrLf);
-      Array.AddNextItem(node, message);
+      Array.AddNextItem(node, msg);
       Array.AddNextItem(node, Chars.CrLf);
       Array.AddNextItem(node, _p__proend);
       Terminate(Array.Join(node, ""), "True");

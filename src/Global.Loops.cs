@@ -100,10 +100,9 @@ public sealed partial class Global {
 			Array.AddNextItem(_v_forLoopInfo, _v_stepValue);
 			Array.AddNextItem(_v_forLoopInfo, _p_lineindex);
 			Array.AddNextItem(_v_forLoopInfo, _v_endIndex);
-			Primitive _v_pushedInfo = _v_forLoopInfo;
-			Stack.PushValue(_p_forstack, _v_pushedInfo);
+			Stack.PushValue(_p_forstack, _v_forLoopInfo);
 		}
-		[Microsoft.SmallVisualBasic.WinForms.ReturnValueType(VariableType.Array)]
+		[ReturnValueType(VariableType.Array)]
 		public static Primitive IsValidVarName(Primitive name, Primitive line, Primitive tokenIndex) {
 			Primitive _v_varNameString = name;
 			Primitive _v_line = line;
@@ -142,7 +141,7 @@ public sealed partial class Global {
 		/// Same character rules as IsValidVarName, but it also rejects words found by
 		/// GetBasicWordIndex and reports no error.
 		/// </summary>
-		[Microsoft.SmallVisualBasic.WinForms.ReturnValueType(VariableType.Array)]
+		[ReturnValueType(VariableType.Array)]
 		public static Primitive IsUsableVarName(Primitive name) {
 			Primitive _v_name = name;
 			if (((Text.IsNumeric(_v_name[1]) || (GetBasicWordIndex(_v_name) > 0)))) {
@@ -207,12 +206,10 @@ public sealed partial class Global {
 			}
 			Primitive _v_condition = _v_evaluatedExpression[1];
 			if (_v_condition) {
-				Primitive _v_stack = _p_whilestack;
 				Primitive _v_whileLoopInfo = "";
 				_v_whileLoopInfo = Primitive.SetArrayValue(_p_lineindex, _v_whileLoopInfo, 1);
 				Array.AddNextItem(_v_whileLoopInfo, _v_endIndex);
-				Primitive _v_pushedInfo = _v_whileLoopInfo;
-				Stack.PushValue(_v_stack, _v_pushedInfo);
+				Stack.PushValue(_p_whilestack, _v_whileLoopInfo);
 			} else {
 				Primitive _v_previousLine = _p_lineindex;
 				// The closing line is looked up again here, and a zero result is reported against

@@ -465,15 +465,15 @@ public sealed partial class Global {
 		Terminate(_p__proend, "False");
 	}
 	public static void Terminate(Primitive msg, Primitive isError)
-	{Primitive _p_text = msg;Primitive _p_isErr = isError;
-		if (Primitive.ConvertToBoolean(_p_isErr))
+	{
+		if (Primitive.ConvertToBoolean(isError))
 		{
 			// The leading LF puts the message on its own line.
-			TextWindow.AppendFormatted(Primitive.op_Concatenate(Chars.Lf, _p_text), "", 20, "True", "False", "False", Colors.Red, Colors.Yellow);
+			TextWindow.AppendFormatted(Primitive.op_Concatenate(Chars.Lf, msg), "", 20, "True", "False", "False", Colors.Red, Colors.Yellow);
 		}
 		else
 		{
-			TextWindow.Write(Primitive.op_Concatenate(Chars.Lf, _p_text));
+			TextWindow.Write(Primitive.op_Concatenate(Chars.Lf, msg));
 		}
 		// The window waits for a key before it closes, so the message can be read.
 		TextWindow.PauseWithoutMessage();
